@@ -85,6 +85,7 @@ namespace SolroVio
             {
                 // The dog animation's only effect is to raise the ClickShibaInu event.
                 MonoInstance<MainManager>.GetInstance().observerEvent.ClickShibaInu.Notify();
+                MonoInstance<MainManager>.GetInstance().OpenUI(UIState.eCharacterUI);
             }
         }
     }

@@ -119,8 +119,8 @@ namespace SolroVio
             // clerk's time talk.
             string timeTalk = timeIndex != -1 ? clerk.TimeTalks[clothIndex][timeIndex] : "阿~~~現在到底是幾點啊~~~~~";
             texts.Add(timeTalk);
-            clips.Add(clerk.TimeTalkVoices[clothIndex][timeIndex]);
-            sprites.Add(clerk.TimeTalkSprites[clothIndex][timeIndex]);
+            clips.Add(timeIndex != -1 ? clerk.TimeTalkVoices[clothIndex][timeIndex] : null);
+            sprites.Add(timeIndex != -1 ? clerk.TimeTalkSprites[clothIndex][timeIndex] : clerk.Data.Sprites[clothIndex]);
 
             //Random
             for(int i = 0; i < clerk.Talks[clothIndex].Length; i++)

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace SolroVio
+{
+    /// <summary>
+    /// 店員：由 ClerkPreset 建立，包含每套服裝的立繪、台詞、語音與技能
+    /// </summary>
+    public class Clerk
+    {
+        private const string SPRITE_PATH = "TalkScenario/Texture/Character/Clerk/";
+        private const string VOICE_PATH = "Sound/Voice/";
+
+        public ClerkInfo Data { get; private set; }
+        public Skill Skill { get; private set; }
+
+        // [服裝][時段]
+        public string[][] TimeTalks { get; private set; }
+        public AudioClip[][] TimeTalkVoices { get; private set; }
+        public Sprite[][] TimeTalkSprites { get; private set; }
+
+        // [服裝][句]
+        public string[][] Talks { get; private set; }
+        public AudioClip[][] TalkVoices { get; private set; }
+        public Sprite[][] TalkSprites { get; private set; }
+
+        // [服裝]
+        public AudioClip[] StartTalkVoice { get; private set; }
+
+        public Clerk(ClerkPreset preset)
+        {
+            int clothCount = preset.imagePathes.Length;
+            int slotCount = ConstData.TIME_INTERVAL.Length;
+
+            Data = new ClerkInfo();
+            Data.ID = preset.ID;
+            Data.Sprites = new Sprite[clothCount];
+
+            TimeTalks = new string[clothCount][];
+            TimeTalkVoices = new AudioClip[clothCount][];
+            TimeTalkSprites = new Sprite[clothCount][];
+            Talks = new string[clothCount][];
+            TalkVoices = new AudioClip[clothCount][];
+            TalkSprites = new Sprite[clothCount][];
+            StartTalkVoice = new AudioClip[clothCount];
+
+            for (int cloth = 0; cloth < clothCount; cloth++)
+            {
+                // 台詞時的立繪 = 該服裝的立繪
+                Sprite sprite = Resources.Load<Sprite>(SPRITE_PATH + preset.imagePathes[cloth]);
+                Data.Sprites[cloth] = sprite;
+
+                #region 時段台詞
+                string[] timeTexts = GetRow(preset.timeTalks, cloth);
+                TimeTalks[cloth] = new string[slotCount];
+                TimeTalkVoices[cloth] = new AudioClip[slotCount];
+                TimeTalkSprites[cloth] = new Sprite[slotCount];
+                for (int slot = 0; slot < slotCount; slot++)
+                {
+                    // 表中缺少的時段以空字串補上
+                    TimeTalks[cloth][slot] = slot < timeTexts.Length ? timeTexts[slot] : "";
+                    TimeTalkVoices[cloth][slot] = Resources.Load<AudioClip>($"{VOICE_PATH}Clerk{preset.ID}_{cloth}_T{slot}");
+                    TimeTalkSprites[cloth][slot] = sprite;
+                }
+                #endregion
+
+                #region 隨機台詞
+                string[] texts = GetRow(preset.talks, cloth);
+                Talks[cloth] = texts;
+                TalkVoices[cloth] = new AudioClip[texts.Length];
+                TalkSprites[cloth] = new Sprite[texts.Length];
+                for (int i = 0; i < texts.Length; i++)
+                {
+                    TalkVoices[cloth][i] = Resources.Load<AudioClip>($"{VOICE_PATH}Clerk{preset.ID}_{cloth}_{i}");
+                    TalkSprites[cloth][i] = sprite;
+                }
+                #endregion
+
+                StartTalkVoice[cloth] = Resources.Load<AudioClip>($"{VOICE_PATH}Clerk{preset.ID}_{cloth}_Start");
+            }
+
+            // 技能只在 Launch 時才作用，所以在教學場景建立也無妨
+            Skill = new SolroVio.Factory().GetClerkSkill(preset.skillType.ToEnum(ClerkSkillType.Null), preset.skillArgs);
+        }
+
+        // 取出某套服裝的台詞，沒有資料時回傳空陣列
+        private static string[] GetRow(string[][] table, int cloth)
+        {
+            if (table == null || cloth >= table.Length || table[cloth] == null)
+                return new string[0];
+            return table[cloth];
+        }
+    }
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace SolroVio
+{
+    /// <summary>
+    /// 主場景的UI基底 : 只把 "BG" 關閉按鈕接到 MainManager
+    /// </summary>
+    public abstract class IUserInterface : Tutorial.IUserInterface
+    {
+        private Button bgButton;
+
+        protected new void SetBGCloseButton()
+        {
+            Transform bg = rootUI.transform.Find("BG");
+            if (!bg) return;
+            bgButton = bg.GetComponent<Button>();
+            if (!bgButton) return;
+            bgButton.onClick.AddListener(CloseCurrentUI);
+        }
+
+        protected new void SetBGCloseButtonInteractable(bool interactable)
+        {
+            if (bgButton)
+            {
+                bgButton.interactable = interactable;
+            }
+        }
+
+        /// <summary>
+        /// 關閉後回到角色畫面
+        /// </summary>
+        private void CloseCurrentUI()
+        {
+            Singleton<AudioController>.Instance.PlayOneShot("SE12");
+            MonoInstance<MainManager>.GetInstance().OpenUI(UIState.eCharacterUI);
+            Hide();
+        }
+    }
+}

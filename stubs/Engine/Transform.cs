@@ -1,0 +1,226 @@
+// Stand-in for the Unity engine's Transform and RectTransform (UnityEngine), for running the game's scripts
+// without Unity. No rotation: world position = parent position + parent lossy scale * local position.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component
+    {
+        internal readonly List<Transform> children = new List<Transform>();
+        Transform parentTransform;
+
+        public Vector3 localPosition { get; set; }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        public Vector3 localScale { get; set; } = Vector3.one;
+
+        public Vector3 position
+        {
+            get
+            {
+                if ((object)parentTransform == null)
+                    return localPosition;
+                return parentTransform.position + Vector3.Scale(parentTransform.lossyScale, localPosition);
+            }
+            set
+            {
+                if ((object)parentTransform == null)
+                {
+                    localPosition = value;
+                    return;
+                }
+                Vector3 s = parentTransform.lossyScale;
+                Vector3 d = value - parentTransform.position;
+                localPosition = new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
+            }
+        }
+
+        static float Div(float a, float b)
+        {
+            return b == 0f ? 0f : a / b;
+        }
+
+        public Vector3 lossyScale
+        {
+            get
+            {
+                if ((object)parentTransform == null)
+                    return localScale;
+                return Vector3.Scale(parentTransform.lossyScale, localScale);
+            }
+        }
+
+        public Transform root
+        {
+            get { return (object)parentTransform == null ? this : parentTransform.root; }
+        }
+
+        #region Hierarchy
+        public Transform parent
+        {
+            get { return parentTransform; }
+            set { SetParent(value); }
+        }
+
+        // Keeps the local values.
+        public void SetParent(Transform p)
+        {
+            if ((object)p == (object)parentTransform)
+                return;
+            GameObject go = gameObject;
+            bool was = go.activeInHierarchy;
+            List<GameObject> tree = new List<GameObject>();
+            go.CollectTree(tree);
+            bool[] wasEach = new bool[tree.Count];
+            for (int i = 0; i < tree.Count; i++)
+                wasEach[i] = tree[i].activeInHierarchy;
+
+            Detach();
+            if ((object)p == null)
+            {
+                Engine.AddRoot(go);
+                go.asset = false;
+            }
+            else
+            {
+                Attach(p);
+            }
+
+            // Moving into or out of an inactive branch turns behaviours on or off.
+            for (int i = 0; i < tree.Count; i++)
+            {
+                if (wasEach[i] != tree[i].activeInHierarchy)
+                {
+                    if (wasEach[i])
+                        tree[i].SendDisable();
+                    else
+                        tree[i].SendAwakeEnable();
+                }
+            }
+        }
+
+        internal void Detach()
+        {
+            if ((object)parentTransform != null)
+                parentTransform.children.Remove(this);
+            else
+                Engine.RemoveRoot(gameObject);
+            parentTransform = null;
+        }
+
+        // Becomes the last child of p, taking its scene and asset state.
+        internal void Attach(Transform p)
+        {
+            parentTransform = p;
+            p.children.Add(this);
+            GameObject go = gameObject;
+            List<GameObject> tree = new List<GameObject>();
+            go.CollectTree(tree);
+            foreach (GameObject g in tree)
+            {
+                g.scene = p.gameObject.scene;
+                g.asset = p.gameObject.asset;
+            }
+        }
+
+        public int childCount
+        {
+            get { return children.Count; }
+        }
+
+        public Transform GetChild(int index)
+        {
+            if (index < 0 || index >= children.Count)
+                throw new UnityException("Transform child out of bounds");
+            return children[index];
+        }
+
+        // Finds a child by path ("A/B"), inactive ones too. A missing part is made on the spot
+        // as an empty active child, remembered as made.
+        public Transform Find(string n)
+        {
+            Transform current = this;
+            foreach (string part in n.Split('/'))
+            {
+                if (part.Length == 0)
+                    continue;
+                Transform next = null;
+                foreach (Transform child in current.children)
+                {
+                    if (child.gameObject.name == part)
+                    {
+                        next = child;
+                        break;
+                    }
+                }
+                if ((object)next == null)
+                {
+                    GameObject go = new GameObject(part, current);
+                    go.made = true;
+                    if (go.activeInHierarchy)
+                        go.SendAwakeEnable();
+                    next = go.transform;
+                }
+                current = next;
+            }
+            return current;
+        }
+
+        List<Transform> Siblings()
+        {
+            return (object)parentTransform != null ? parentTransform.children : null;
+        }
+
+        public int GetSiblingIndex()
+        {
+            List<Transform> list = Siblings();
+            if (list == null)
+                return Engine.RootIndex(gameObject);
+            return list.IndexOf(this);
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            List<Transform> list = Siblings();
+            if (list == null)
+            {
+                Engine.SetRootIndex(gameObject, index);
+                return;
+            }
+            list.Remove(this);
+            if (index < 0)
+                index = 0;
+            if (index > list.Count)
+                index = list.Count;
+            list.Insert(index, this);
+        }
+        #endregion
+
+        internal virtual void CopyFrom(Transform src)
+        {
+            localPosition = src.localPosition;
+            localRotation = src.localRotation;
+            localScale = src.localScale;
+        }
+    }
+
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
+
+        internal override void CopyFrom(Transform src)
+        {
+            base.CopyFrom(src);
+            RectTransform r = src as RectTransform;
+            if ((object)r != null)
+                sizeDelta = r.sizeDelta;
+        }
+    }
+
+    public class UnityException : Exception
+    {
+        public UnityException(string message) : base(message)
+        {
+        }
+    }
+}

@@ -1,0 +1,57 @@
+// Stand-in for the Utage novel engine (Utage.AdvEngine, UguiNovelText): every scenario label exists
+// (the story texts are not here) and a scenario played ends on the next frame.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Utage
+{
+    public class AdvEngine : MonoBehaviour
+    {
+        private readonly Dictionary<string, int> parameters = new Dictionary<string, int>();
+        private bool playing;
+        private float jumpTime;
+
+        public bool IsEndScenario
+        {
+            get { return !playing; }
+        }
+
+        public void JumpScenario(string label)
+        {
+            Engine.Print("[story] " + label);
+            playing = true;
+            jumpTime = Time.time;
+        }
+
+        public bool ExistsScenario(string label)
+        {
+            return !string.IsNullOrEmpty(label);
+        }
+
+        public void SetParameterInt(string name, int value)
+        {
+            parameters[name] = value;
+        }
+
+        public int GetParameterInt(string name)
+        {
+            int value;
+            parameters.TryGetValue(name, out value);
+            return value;
+        }
+
+        // The scenario ends in the first Update of a later frame than the jump.
+        private void Update()
+        {
+            if (playing && Time.time > jumpTime)
+            {
+                playing = false;
+            }
+        }
+    }
+
+    public class UguiNovelText : UnityEngine.UI.Text
+    {
+    }
+}
