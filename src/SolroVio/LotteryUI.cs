@@ -72,7 +72,7 @@ public class LotteryUI : IUserInterface
             // The next ticket is due 300 seconds from now; leftover seconds past the last full
             // interval are dropped.
             GameManager.GetInstance().SaveSystem.LotteryData.CompleteTime = System.DateTime.Now.AddSeconds(300);
-            // AddCount may push Count above six here; this method does not clamp it.
+            // AddCount keeps Count within 0..6, so a long absence only fills the stock.
             GameManager.GetInstance().SaveSystem.LotteryData.AddCount(addCount + 1);
             GameManager.GetInstance().SaveSystem.LotteryData.Save();
 
