@@ -37,8 +37,7 @@ namespace CatCafe.Tests
             Player.Wait(0.8f);
             Assert.True(Printed("[se] SE06"));
             Assert.False(Player.IsShown("LotteryUI"));
-            Assert.Equal("獲得 " + MainManager.GetInstance().Factory.GetRewardName(RewardType.MiddleMoney) + "！",
-                Player.TextAt("SystemDialog/Dialog3/Text"));
+            Assert.Equal("獲得 銀幣(中)！", Player.TextAt("SystemDialog/Dialog3/Text"));
             Assert.Equal(0, ES3.Load("Money", 0));
 
             Click("SystemDialog/Dialog3/OkBtn");
@@ -112,9 +111,7 @@ namespace CatCafe.Tests
             return Engine.FindByPath(TICKETS + "Ticket" + i).GetComponent<Image>();
         }
 
-        /// <summary>
-        /// Which of the top bar's six ticket marks are lit.
-        /// </summary>
+        // Which of the top bar's six ticket marks are lit.
         private static bool[] Points()
         {
             bool[] lit = new bool[6];
