@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using MEC;
 
 namespace SolroVio
 {
@@ -7,6 +9,11 @@ namespace SolroVio
     /// </summary>
     public class SaveSystem
     {
+        /// <summary>
+        /// 升級訊息顯示的秒數
+        /// </summary>
+        private const float LEVEL_UP_MSG_SEC = 2f;
+
         public PlayerData playerData;
         public ItemData itemData;
         public ClerksData[] clerksData;
@@ -167,6 +174,7 @@ namespace SolroVio
                 if (MonoInstance<MainManager>.GetInstance())
                 {
                     Core.GetUI<LevelUpMsgUI>()?.Show(true, false);
+                    Timing.RunCoroutine(_HideLevelUpMsg());
                 }
             }
         }
@@ -230,6 +238,15 @@ namespace SolroVio
         }
 
         #endregion
+
+        /// <summary>
+        /// 升級訊息顯示一會兒後自動關閉
+        /// </summary>
+        private IEnumerator<float> _HideLevelUpMsg()
+        {
+            yield return Timing.WaitForSeconds(LEVEL_UP_MSG_SEC);
+            Core.GetUI<LevelUpMsgUI>()?.Hide(true);
+        }
 
         private ObserverEvent GetObserverEvent()
         {
