@@ -56,6 +56,10 @@ namespace CatCafe.Tests
             Click("GalleryUI/Book/StoryLabel");
             Assert.True(Player.IsShown(Story));
             Assert.False(Player.IsShown(Boss));
+            // The chosen tab is drawn over the book, the others under it.
+            Transform book = Engine.FindByPath("GalleryUI/Book").transform;
+            Assert.Equal("BookImage", book.GetChild(2).name);
+            Assert.Equal("StoryLabel", book.GetChild(3).name);
 
             string content = Story + "/LeftPage/Content";
             Assert.Equal("開店第一天", Element(content, 0).transform.Find("Text").GetComponent<Text>().text);
@@ -77,22 +81,25 @@ namespace CatCafe.Tests
             Click("GalleryUI/Book/StoryLabel");
             string content = Story + "/RightPage/Content";
             Assert.Equal(6, Engine.FindByPath(content).transform.childCount);
-            Assert.Equal(Color.white, Element(content, 0).GetComponent<Image>().color);
-            Assert.NotEqual(Color.white, Element(content, 5).GetComponent<Image>().color);
+            Assert.Equal(Color.white, Element(content, 1).GetComponent<Image>().color);
+            Assert.NotEqual(Color.white, Element(content, 2).GetComponent<Image>().color);
 
-            ClickElement(content, 0);
+            ClickElement(content, 1);
             Assert.True(Player.IsShown("AppreciationUI"));
             Image picture = Engine.FindByPath("AppreciationUI").GetComponent<Image>();
-            Assert.Equal("CG01", picture.sprite.name);
+            Assert.Equal("CG02", picture.sprite.name);
+            // A tap while it fades in does not close it.
+            Player.Tap(360, 640);
             Player.Wait(1f);
+            Assert.True(Player.IsShown("AppreciationUI"));
             Assert.Equal(1f, picture.color.a);
             Player.Tap(360, 640);
             Player.Wait(1f);
             Assert.False(Player.IsShown("AppreciationUI"));
 
-            ClickElement(content, 5);
+            ClickElement(content, 2);
             Assert.False(Player.IsShown("AppreciationUI"));
-            Assert.Equal("等級達到 15 解鎖。", Player.TextAt("SystemDialog/Dialog1/Text"));
+            Assert.Equal("等級達到 5 解鎖。", Player.TextAt("SystemDialog/Dialog1/Text"));
             Click("SystemDialog/Dialog1/OkBtn");
             Assert.False(Player.IsShown("SystemDialog/Dialog1"));
         }
