@@ -39,6 +39,10 @@ namespace SolroVio
         {
             if (Input.GetMouseButtonDown(0))
             {
+                // 對話框開著或面板不接受輸入時不翻頁 (對話框的確認會用到目前這一頁)
+                if (IsBlocked())
+                    return;
+
                 isPressed = true;
                 pressPosition = Input.mousePosition;
                 return;
@@ -48,6 +52,9 @@ namespace SolroVio
                 return;
 
             isPressed = false;
+            if (IsBlocked())
+                return;
+
             float moveX = Input.mousePosition.x - pressPosition.x;
 
             if (moveX > SWIPE_DISTANCE)
@@ -60,6 +67,21 @@ namespace SolroVio
                 if (turnRight != null)
                     turnRight();
             }
+        }
+
+        private bool IsBlocked()
+        {
+            GameManager gameManager = MonoInstance<GameManager>.GetInstance();
+            if (gameManager && gameManager.IsSystemUIOpen())
+                return true;
+
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                CanvasGroup group;
+                if (t.gameObject.TryGetComponent(out group) && (!group.interactable || !group.blocksRaycasts))
+                    return true;
+            }
+            return false;
         }
     }
 }
