@@ -512,6 +512,7 @@ namespace SolroVio
                 Clerk clerk = MonoInstance<MainManager>.GetInstance().Factory.GetClerk(currentPreset.ID);
 
                 MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.NowClerkID = currentPreset.ID;
+                MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.NowClerkClothIndex = clerkClothState[currentSelectionIndex];
                 MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.FirstHiredTalk = true;
                 LoadFirstHiredPlot();
             }, () =>

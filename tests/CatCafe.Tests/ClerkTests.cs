@@ -69,6 +69,8 @@ namespace CatCafe.Tests
         public void HiringTakesTheMoneyPlaysTheStoryAndSavesTheClerk()
         {
             Saved("Money", 1000);
+            Saved("ClerkData_1HasNewCloth", true);
+            Saved("NowClerkClothIndex", 1);
             StartMain();
             OpenClerk(3);
             Assert.Equal("$300", Player.TextAt("ClerkUI/GroupUI/ChangeClerkBtn/Text"));
@@ -88,8 +90,10 @@ namespace CatCafe.Tests
             Assert.Equal("700", Player.TextAt("TopUI/MoneyBG/MoneyText"));
             Assert.Equal(700, ES3.Load("Money", 0));
             Assert.True(ES3.Load("ClerkData_3HasClerk", false));
-            // "Switch now": she is at work, greets the player, and her skill is on.
+            // "Switch now": she is at work in her first outfit (not clerk 1's), greets the player,
+            // and her skill is on.
             Assert.True(Printed("[se] Clerk3_0_Start"));
+            Assert.Equal("Clerk3_0", ClerkSprite());
             Assert.Equal(15, Core.GetUI<BottomUI>().ButtonClickCount);
         }
 
@@ -130,7 +134,7 @@ namespace CatCafe.Tests
             Assert.Equal(4, ES3.Load("NowClerkID", 0));
             Assert.True(Printed("[se] Clerk4_0_Start"));
             Assert.True(Player.IsShown("CharacterUI"));
-            Assert.Equal("Clerk4_0", Engine.FindByPath("CharacterUI/ClerkImage").GetComponent<UnityEngine.UI.Image>().sprite.name);
+            Assert.Equal("Clerk4_0", ClerkSprite());
         }
 
         [Fact]
@@ -237,6 +241,11 @@ namespace CatCafe.Tests
             {
                 Assert.Null(Player.Click("ClerkUI/GroupUI/RightBtn"));
             }
+        }
+
+        private static string ClerkSprite()
+        {
+            return Engine.FindByPath("CharacterUI/ClerkImage").GetComponent<UnityEngine.UI.Image>().sprite.name;
         }
 
         private static void Swipe(float fromX, float toX)
