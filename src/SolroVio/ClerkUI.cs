@@ -364,7 +364,7 @@ namespace SolroVio
 
 
             // ゲージの割合(整数)をテキストに表示する
-            string progressRate = string.Format(Preset<SystemPreset>.Find(48).text, (loveImage.fillAmount * 100.0f).ToString());
+            string progressRate = string.Format(Preset<SystemPreset>.Find(48).text, Mathf.RoundToInt(loveImage.fillAmount * 100.0f).ToString());
             loveText.text = progressRate;
 
             // 関係EV(加入)ボタン

@@ -199,19 +199,19 @@ namespace CatCafe.Tests
         [Fact]
         public void LoveExpCarriesIntoLevelsAndStopsAtTheTop()
         {
-            Saved("ClerkData_1LoveExps", new int[] { 250, 0 });
+            Saved("ClerkData_1LoveExps", new int[] { 215, 0 });
             StartMain();
             Click("BottomUI/BG/Clerk");
 
-            Assert.Equal("50%", Player.TextAt("ClerkUI/GroupUI/LoveBar/LoveText"));
-            // 250 exp at level 1 carries into level 3 with 50 exp: love event 3 opens.
+            // 215 exp at level 1 carries into level 3 with 15 exp: love event 3 opens.
+            Assert.Equal("15%", Player.TextAt("ClerkUI/GroupUI/LoveBar/LoveText"));
             Click("ClerkUI/GroupUI/EVBtnGroup/EV3");
             Click("SystemDialog/Dialog2/NoBtn");
             Assert.False(Tools.IsClerkLoveExpFull(1, 0));
 
             Save.AddNowClerkLoveExp(1000);
             Assert.Equal(new int[] { 3, 1 }, ES3.Load("ClerkData_1LoveLevels", new int[0]));
-            Assert.Equal(new int[] { 1050, 0 }, ES3.Load("ClerkData_1LoveExps", new int[0]));
+            Assert.Equal(new int[] { 1015, 0 }, ES3.Load("ClerkData_1LoveExps", new int[0]));
             Assert.True(Tools.IsClerkLoveExpFull(1, 0));
         }
 
