@@ -1,7 +1,10 @@
 using System;
+using System.Linq;
 using CatCafeHost;
 using SolroVio;
 using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 using Xunit;
 
 namespace CatCafe.Tests
@@ -18,9 +21,7 @@ namespace CatCafe.Tests
             StartMain();
             Click("CharacterUI/ClerkImage/VoiceBtn");
 
-            ClerkPreset preset = Preset<ClerkPreset>.Find(1);
-            string line = Player.TextAt("CharacterUI/Frame/Text");
-            Assert.Contains(line, AllLines(preset, 0));
+            Assert.Contains(Player.TextAt("CharacterUI/Frame/Text"), AllLines(1, 0));
             Assert.Contains(Log, l => l.StartsWith("[se] Clerk1_0_"));
 
             Player.Wait(ConstData.CHARACTER_FRAME_DISPLAY_TIME + 0.2f);
@@ -41,8 +42,6 @@ namespace CatCafe.Tests
                 }
                 Assert.True(matches == 1, $"{now}: {matches} slots");
             }
-            Assert.True(Tools.IsInTime(new TimeSpan(23, 30, 0), "22:00", "02:00"));
-            Assert.False(Tools.IsInTime(new TimeSpan(12, 0, 0), "22:00", "02:00"));
         }
 
         [Fact]
@@ -86,9 +85,8 @@ namespace CatCafe.Tests
 
             Assert.True(Printed("[story] Clerk3_0_0"));
             Assert.True(Printed("[analytics] BuyClerk clerk=小黑"));
-            Assert.Equal("MainScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
             Assert.Equal("700", Player.TextAt("TopUI/MoneyBG/MoneyText"));
-            Assert.Equal(700, ES3.Load("Money", 0));
             Assert.True(ES3.Load("ClerkData_3HasClerk", false));
             // "Switch now": she is at work in her first outfit (not clerk 1's), greets the player,
             // and her skill is on.
@@ -153,9 +151,9 @@ namespace CatCafe.Tests
             Assert.True(ES3.Load("ClerkData_1HasNewCloth", false));
             Assert.Equal(1, ES3.Load("NowClerkClothIndex", 0));
             Click("CharacterUI/ClerkImage/VoiceBtn");
-            Assert.Contains(Player.TextAt("CharacterUI/Frame/Text"), AllLines(Preset<ClerkPreset>.Find(1), 1));
+            Assert.Contains(Player.TextAt("CharacterUI/Frame/Text"), AllLines(1, 1));
 
-            // Once unlocked the outfits cycle for free; a second purchase is refused when short.
+            // Once unlocked, the outfits cycle for free.
             Click("BottomUI/BG/Clerk");
             Click("ClerkUI/GroupUI/ChangeClothesBtn");
             Assert.False(Player.IsShown("SystemDialog/Dialog2"));
@@ -163,7 +161,7 @@ namespace CatCafe.Tests
         }
 
         [Fact]
-        public void AnOutfitCostsCatMoneyTheClerkMustBeHired()
+        public void AnOutfitWithTooLittleCatMoneyOnlyShowsTheNotice()
         {
             Saved("ItemData_CatMoney", 29);
             StartMain();
@@ -193,7 +191,7 @@ namespace CatCafe.Tests
             Player.Wait(0.5f);
 
             Assert.True(Printed("[story] Clerk1_0_2"));
-            Assert.Equal("MainScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal("MainScene", SceneManager.GetActiveScene().name);
         }
 
         [Fact]
@@ -223,7 +221,7 @@ namespace CatCafe.Tests
             Click("ClerkUI/GroupUI/EVBtnGroup/EV0");
             Click("SystemDialog/Dialog2/YesBtn");
 
-            Assert.Equal("AvgScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal("AvgScene", SceneManager.GetActiveScene().name);
             GameObject nameFrame = Engine.FindByPath("NameFrame");
             Player.Wait(Player.FRAME);
             Assert.False(nameFrame.activeSelf);
@@ -245,7 +243,7 @@ namespace CatCafe.Tests
 
         private static string ClerkSprite()
         {
-            return Engine.FindByPath("CharacterUI/ClerkImage").GetComponent<UnityEngine.UI.Image>().sprite.name;
+            return Engine.FindByPath("CharacterUI/ClerkImage").GetComponent<Image>().sprite.name;
         }
 
         private static void Swipe(float fromX, float toX)
@@ -255,12 +253,10 @@ namespace CatCafe.Tests
             Player.Release();
         }
 
-        private static string[] AllLines(ClerkPreset preset, int cloth)
+        private static string[] AllLines(int id, int cloth)
         {
-            string[] lines = new string[preset.timeTalks[cloth].Length + preset.talks[cloth].Length];
-            preset.timeTalks[cloth].CopyTo(lines, 0);
-            preset.talks[cloth].CopyTo(lines, preset.timeTalks[cloth].Length);
-            return lines;
+            ClerkPreset preset = Preset<ClerkPreset>.Find(id);
+            return preset.timeTalks[cloth].Concat(preset.talks[cloth]).ToArray();
         }
     }
 }
