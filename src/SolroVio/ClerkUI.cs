@@ -364,7 +364,7 @@ namespace SolroVio
 
 
             // ゲージの割合(整数)をテキストに表示する
-            string progressRate = string.Format(Preset<SystemPreset>.Find(48).text, (loveImage.fillAmount * 100.0f).ToString());
+            string progressRate = string.Format(Preset<SystemPreset>.Find(48).text, Mathf.RoundToInt(loveImage.fillAmount * 100.0f).ToString());
             loveText.text = progressRate;
 
             // 関係EV(加入)ボタン
@@ -512,6 +512,7 @@ namespace SolroVio
                 Clerk clerk = MonoInstance<MainManager>.GetInstance().Factory.GetClerk(currentPreset.ID);
 
                 MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.NowClerkID = currentPreset.ID;
+                MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.NowClerkClothIndex = clerkClothState[currentSelectionIndex];
                 MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.FirstHiredTalk = true;
                 LoadFirstHiredPlot();
             }, () =>
