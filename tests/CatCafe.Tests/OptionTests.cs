@@ -54,6 +54,7 @@ namespace CatCafe.Tests
             Click(Setup + "Comment");
             Click("Dialog2/YesBtn");
             Click(Setup + "Privacy");
+            Assert.False(Player.IsShown(Setup + "ResetShop"));
 
             Assert.True(Printed("[url] https://catcafe-site.example/review"));
             Assert.True(Printed("[url] https://catcafe-site.example/privacy"));
@@ -68,7 +69,11 @@ namespace CatCafe.Tests
             Click("OptionUI/UIGroup/LeftBtn");
             Assert.Equal("3 / 3", Player.TextAt("OptionUI/UIGroup/PageCount"));
             Assert.True(Save.playerData.IsCaredForUs);
-            Click("OptionUI/UIGroup/RightBtn");
+            // A swipe to the left turns to the next page, wrapping to the first.
+            Player.Touch(500, 640);
+            Player.Drag(300, 640);
+            Player.Release();
+            Assert.Equal("1 / 3", Player.TextAt("OptionUI/UIGroup/PageCount"));
             Click("OptionUI/UIGroup/RightBtn");
             Assert.Equal("甲夥伴工作室", Player.TextAt("Cooperation/Name"));
             Assert.True(Player.IsShown("Cooperation/CakeGet"));

@@ -111,35 +111,45 @@ namespace CatCafe.Tests
         }
 
         [Fact]
-        public void J29_J30_J31_NoneOwnedShowsItsDialog()
+        public void J29_J30_J31_NoneOwnedOrTopLevelShowsItsDialogAndUsesNothing()
         {
+            Saved("ItemData_CoffeeBeans", 1);
+            Saved("Level", 20);
             StartMain();
             OpenItems();
-            for (int i = 1; i <= 3; i++)
-            {
-                Click(Items + $"Item{i}/UseBtn");
-                Assert.Equal("沒有這個道具。", Player.TextAt("Dialog1/Text"));
-                Click("Dialog1/OkBtn");
-            }
+            Click(Items + "Item1/UseBtn");
+            Assert.Equal("沒有這個道具。", Player.TextAt("Dialog1/Text"));
+            Click("Dialog1/OkBtn");
+            Click(Items + "Item3/UseBtn");
+            Assert.Equal("沒有這個道具。", Player.TextAt("Dialog1/Text"));
+            Click("Dialog1/OkBtn");
+            Click(Items + "Item2/UseBtn");
+            Assert.Equal("已經是最高等級了。", Player.TextAt("Dialog1/Text"));
+            Click("Dialog1/OkBtn");
+
             Assert.False(Printed("[se] SE10"));
+            Assert.Equal(1, Save.itemData.CoffeeBeans);
         }
 
         [Fact]
-        public void J30_CoffeeBeansGiveTwentyExp()
+        public void J30_CoffeeBeansGiveTwentyExpAndCanLevelUp()
         {
             Saved("ItemData_CoffeeBeans", 2);
-            Saved("LevelExp", 5);
+            Saved("LevelExp", 25);
             StartMain();
             OpenItems();
 
             Click(Items + "Item2/UseBtn");
+            Assert.Equal("要使用咖啡豆嗎？\n持有數量：2", Player.TextAt("Dialog2/Text"));
             Click("Dialog2/YesBtn");
 
-            Assert.Equal(25, Save.playerData.LevelExp);
+            Assert.Equal("Lv.2", Player.TextAt("TopUI/Level/LevelText"));
+            Assert.Equal(15, Save.playerData.LevelExp);
             Assert.Equal("使用（1）", Player.TextAt(Items + "Item2/UseBtn/Text"));
             Assert.True(Printed("[se] SE10"));
             Player.Quit();
-            Assert.Contains("\"LevelExp\": 25", Player.SaveText());
+            Assert.Contains("\"Level\": 2", Player.SaveText());
+            Assert.Contains("\"LevelExp\": 15", Player.SaveText());
             Assert.Contains("\"ItemData_CoffeeBeans\": 1", Player.SaveText());
         }
 
@@ -171,6 +181,7 @@ namespace CatCafe.Tests
         {
             StartMain();
             Click("BottomUI/BG/Shop");
+            Assert.False(Player.IsShown("CatMoneyItem1/Sale"));
             Click("CatMoneyItem1/BuyBtn");
             Click("ShopUI/ToggleGroup/ShopItem");
             Assert.Equal("NT$60", Player.TextAt(NoBossBtn + "/Text"));
