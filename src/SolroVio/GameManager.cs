@@ -382,6 +382,8 @@ namespace SolroVio
             if (SaveSystem == null) return;
             SaveSystem.playerData.OffLineDateTime = DateTime.Now;
             SaveSystem.playerData.Save();
+            // 店裡的客人 (集客按鈕、紙箱、加成叫來的還沒存)
+            SaveSystem.NowCustomerIDsData.Save();
         }
 
         #endregion

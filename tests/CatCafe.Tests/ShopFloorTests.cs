@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using CatCafeHost;
+using SolroVio;
+using UnityEngine;
+using Xunit;
+
+namespace CatCafe.Tests
+{
+    /// <summary>
+    /// J2–J7: the shop floor (customers, tap gauge, carton, Shiba Inu, ad bonus, restart and offline time).
+    /// </summary>
+    public class ShopFloorTests : GameTest
+    {
+        private static CustomerSystem Customers => Core.GetSystem<CustomerSystem>();
+
+        /// <summary>
+        /// Where an object on the sprite canvas (world (0,0), scale 0.01) is on the screen.
+        /// </summary>
+        private static Vector2 OnScreen(Transform transform)
+        {
+            Vector3 p = transform.position;
+            return new Vector2(360f + p.x / 0.01f, 640f + p.y / 0.01f);
+        }
+
+        private static Vector2 CustomerPoint(int index)
+        {
+            return OnScreen(Customers.GetCurrentCustomers()[index].GameObject.transform);
+        }
+
+        private void Press(Transform transform, int times)
+        {
+            for (int i = 0; i < times; i++)
+            {
+                Vector2 p = OnScreen(transform);
+                Player.Tap(p.x, p.y);
+            }
+        }
+
+        private int Count(string line)
+        {
+            return Log.FindAll(x => x == line).Count;
+        }
+
+        [Fact]
+        public void DraggingOverCustomersServesEachOnceAndSavesOnRelease()
+        {
+            Saved("NowCustomerIDs", new List<int> { 1, 2 });
+            StartMain();
+            Assert.Equal(2, Customers.GetCurrentCustomerCount());
+
+            Vector2 first = CustomerPoint(0);
+            Player.Touch(first.x, first.y);
+            Player.Drag(first.x, first.y);
+            Player.Drag(first.x, first.y);
+            Vector2 second = CustomerPoint(1);
+            Player.Drag(second.x, second.y);
+            Player.Release();
+
+            // 10 + 5 coins, 2 + 1 exp, each visit counted once
+            Assert.Equal(2, Count("[se] SE03"));
+            Assert.Equal("15", Player.TextAt("TopUI/MoneyBG/MoneyText"));
+            Assert.Equal(15, Save.playerData.Money);
+            Assert.Equal(3, Save.playerData.LevelExp);
+            string save = Player.SaveText();
+            Assert.Contains("\"Money\":15", save.Replace(" ", ""));
+            Assert.Contains("\"ClickCountData_1Count\":1", save.Replace(" ", ""));
+            Assert.Contains("\"ClickCountData_2Count\":1", save.Replace(" ", ""));
+
+            // served customers walk out, leave the shop list and go back to the pool
+            Player.Wait(4f);
+            Assert.Equal(0, Customers.GetCurrentCustomerCount());
+            Assert.Contains("\"NowCustomerIDs\":[]", Player.SaveText().Replace(" ", ""));
+        }
+
+        [Fact]
+        public void TwentyGaugePressesBringOneCustomerAndNoneBeyondTheCap()
+        {
+            StartMain();
+            for (int i = 0; i < 19; i++)
+            {
+                Click("BottomUI/BG/AddCustomer/Button");
+            }
+            Assert.Equal(0, Customers.GetCurrentCustomerCount());
+            Click("BottomUI/BG/AddCustomer/Button");
+            Assert.Equal(1, Customers.GetCurrentCustomerCount());
+            Assert.Equal(20, Count("[se] SE02"));
+
+            for (int i = 0; i < 9 * 20; i++)
+            {
+                Click("BottomUI/BG/AddCustomer/Button");
+            }
+            Assert.Equal(10, Customers.GetCurrentCustomerCount());
+            Assert.False(Player.IsShown("BottomUI/BG/AddCustomer"));
+        }
+
+        [Fact]
+        public void PressingTheCartonTenTimesPlaysTheCatAndBringsCustomers()
+        {
+            StartMain();
+            // the carton comes within AUTO_ADD_CARTON_RANDOM_CYCLE_TIME (60..120 s)
+            Player.Wait(121f);
+            Transform carton = Customers.Carton.GameObject.transform;
+            Assert.True(carton.gameObject.activeInHierarchy);
+
+            Press(carton, 9);
+            Assert.Equal(9, Count("[se] SE05"));
+            Assert.True(carton.gameObject.activeSelf);
+            Press(carton, 1);
+            Assert.Equal(10, Count("[se] SE05"));
+            Assert.True(Printed("[se] SE08"));
+            Assert.False(carton.gameObject.activeSelf);
+            Assert.True(Player.IsShown("AnimationUI/Clerk"));
+
+            Player.Wait(1f);
+            Assert.Equal(5, Customers.GetCurrentCustomerCount());
+            Assert.False(Player.IsShown("AnimationUI"));
+            Assert.True(Player.IsShown("SpriteCanvas"));
+        }
+
+        [Fact]
+        public void PressingTheShibaInuGivesCatMoneyOnce()
+        {
+            StartMain();
+            // the dog comes within 150 s and stays 20 s
+            Transform dog = Customers.ShibaInu.GameObject.transform;
+            for (int i = 0; i < 151 && !dog.gameObject.activeInHierarchy; i++)
+            {
+                Player.Wait(1f);
+            }
+            Assert.True(dog.gameObject.activeInHierarchy);
+
+            Press(dog, 1);
+            Player.Wait(2f);
+
+            Assert.Equal(1, Count("[ad] rewarded"));
+            Assert.Equal("5", Player.TextAt("TopUI/CatMoney/CountText"));
+            Assert.Contains("\"ItemData_CatMoney\":5", Player.SaveText().Replace(" ", ""));
+            Assert.False(Player.IsShown("AnimationUI"));
+            Assert.Equal(UIState.eCharacterUI, MonoInstance<MainManager>.GetInstance().GetCurrentUIState());
+        }
+
+        [Fact]
+        public void TheAdButtonGivesACustomerBonusWithACountdown()
+        {
+            StartMain();
+            Assert.False(Player.IsShown("TopUI/Ads"));
+            // the offer comes after 120 s
+            Player.Wait(121f);
+            Assert.True(Player.IsShown("TopUI/Ads"));
+
+            Click("TopUI/Ads");
+            Player.Wait(0.5f);
+            Assert.Equal(1, Count("[ad] rewarded"));
+            Assert.Equal("00:29", Player.TextAt("TopUI/Ads/Image/Text"));
+            Assert.Equal("not interactable", Player.Click("TopUI/Ads"));
+
+            Player.Wait(10f);
+            Assert.True(Customers.GetCurrentCustomerCount() >= 3);
+
+            Player.Wait(21f);
+            Assert.False(Player.IsShown("TopUI/Ads"));
+            Assert.Equal(1, Count("[ad] rewarded"));
+        }
+
+        [Fact]
+        public void CustomersComeBackAfterARestartAndTimeAwayAddsMore()
+        {
+            Saved("OffLineDateTime", DateTime.Now.AddMinutes(-10));
+            StartMain();
+            // 10 minutes away: 3 customers
+            Assert.Equal(3, Customers.GetCurrentCustomerCount());
+            for (int i = 0; i < 20; i++)
+            {
+                Click("BottomUI/BG/AddCustomer/Button");
+            }
+            Assert.Equal(4, Customers.GetCurrentCustomerCount());
+
+            Player.Quit();
+            StartMain();
+            Assert.Equal(4, Customers.GetCurrentCustomerCount());
+
+            Player.Quit();
+            Saved("OffLineDateTime", DateTime.Now.AddDays(-1));
+            StartMain();
+            // a day away fills up to the offline cap: 10, +5 by clerk 1's skill
+            Assert.Equal(15, Customers.GetCurrentCustomerCount());
+        }
+    }
+}
