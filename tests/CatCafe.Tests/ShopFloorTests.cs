@@ -85,13 +85,6 @@ namespace CatCafe.Tests
             Click("BottomUI/BG/AddCustomer/Button");
             Assert.Equal(1, Customers.GetCurrentCustomerCount());
             Assert.Equal(20, Count("[se] SE02"));
-
-            for (int i = 0; i < 9 * 20; i++)
-            {
-                Click("BottomUI/BG/AddCustomer/Button");
-            }
-            Assert.Equal(10, Customers.GetCurrentCustomerCount());
-            Assert.False(Player.IsShown("BottomUI/BG/AddCustomer"));
         }
 
         [Fact]
@@ -185,6 +178,137 @@ namespace CatCafe.Tests
             StartMain();
             // a day away fills up to the offline cap: 10, +5 by clerk 1's skill
             Assert.Equal(15, Customers.GetCurrentCustomerCount());
+        }
+
+        private void Serve(int count)
+        {
+            Vector2 p = CustomerPoint(0);
+            Player.Touch(p.x, p.y);
+            for (int frame = 0; frame < 300 && Count("[se] SE03") < count; frame++)
+            {
+                OnClickObject next = Customers.GetCurrentCustomers().Find(x => ((Customer)x).Movement.action != ENUM_CAIState.Leave);
+                p = OnScreen(next.GameObject.transform);
+                Player.Drag(p.x, p.y);
+            }
+            Player.Release();
+        }
+
+        [Fact]
+        public void CustomersAreNotServedOffTheCharacterPanelOrUnderADialog()
+        {
+            Saved("NowCustomerIDs", new List<int> { 1 });
+            StartMain();
+
+            Click("BottomUI/BG/Clerk");
+            Vector2 p = CustomerPoint(0);
+            Player.Touch(p.x, p.y);
+            Player.Drag(p.x, p.y);
+            Player.Release();
+            Click("ClerkUI/BG");
+
+            Game.OpenDialog1Button("x", null);
+            p = CustomerPoint(0);
+            Player.Touch(p.x, p.y);
+            Player.Drag(p.x, p.y);
+            Player.Release();
+
+            Assert.False(Printed("[se] SE03"));
+            Assert.Equal(0, Save.playerData.Money);
+            Assert.Equal(1, Customers.GetCurrentCustomerCount());
+        }
+
+        [Fact]
+        public void TheFifteenthServedCustomerBringsABoss()
+        {
+            Saved("NowCustomerIDs", new List<int> { 1, 2, 3, 1, 2, 3, 1, 2, 3, 1, 2, 3, 1, 2, 3 });
+            StartMain();
+
+            Serve(14);
+            Assert.False(Printed("[bgm] BGM03"));
+            Serve(15);
+            Assert.True(Printed("[bgm] BGM03"));
+            Assert.Contains("HasAppeared\":true", Player.SaveText().Replace(" ", ""));
+        }
+
+        [Fact]
+        public void TheTapPurchaseBringsThreeUpToTheCapAndTheButtonReturnsWhenOneLeaves()
+        {
+            Saved("IsHasAddTap", true);
+            Saved("NowCustomerIDs", new List<int> { 1, 2, 3, 1, 2, 3, 1, 2 });
+            StartMain();
+            for (int i = 0; i < 20; i++)
+            {
+                Click("BottomUI/BG/AddCustomer/Button");
+            }
+            Assert.Equal(10, Customers.GetCurrentCustomerCount());
+            Assert.False(Player.IsShown("BottomUI/BG/AddCustomer"));
+
+            Serve(1);
+            Player.Wait(4f);
+            Assert.Equal(9, Customers.GetCurrentCustomerCount());
+            Assert.True(Player.IsShown("BottomUI/BG/AddCustomer"));
+        }
+
+        [Fact]
+        public void HoldingTheCartonCountsOncePressAndAnUnpressedDogLeaves()
+        {
+            StartMain();
+            Player.Wait(121f);
+            Vector2 p = OnScreen(Customers.Carton.GameObject.transform);
+            Player.Touch(p.x, p.y);
+            Player.Wait(1f);
+            Player.Release();
+            Assert.Equal(1, Count("[se] SE05"));
+
+            Transform dog = Customers.ShibaInu.GameObject.transform;
+            for (int i = 0; i < 151 && !dog.gameObject.activeInHierarchy; i++)
+            {
+                Player.Wait(1f);
+            }
+            Player.Wait(25f);
+            Assert.False(dog.gameObject.activeInHierarchy);
+            Assert.False(Printed("[ad] rewarded"));
+        }
+
+        [Fact]
+        public void AnAdClosedEarlyGivesNeitherBonusNorCatMoney()
+        {
+            StartMain();
+            Player.Wait(121f);
+            AdNetwork.RewardedAd.WatchResultForTest = false;
+            try
+            {
+                Click("TopUI/Ads");
+                Player.Wait(4f);
+                Assert.False(Player.IsShown("TopUI/Ads/Image"));
+                Assert.Null(Player.Click("TopUI/Ads"));
+                Assert.Equal(0, Customers.GetCurrentCustomerCount());
+
+                Transform dog = Customers.ShibaInu.GameObject.transform;
+                for (int i = 0; i < 151 && !dog.gameObject.activeInHierarchy; i++)
+                {
+                    Player.Wait(1f);
+                }
+                Press(dog, 1);
+                Player.Wait(2f);
+                Assert.DoesNotContain("ItemData_CatMoney\":5", Player.SaveText().Replace(" ", ""));
+                Assert.Equal(UIState.eCharacterUI, MonoInstance<MainManager>.GetInstance().GetCurrentUIState());
+            }
+            finally
+            {
+                AdNetwork.RewardedAd.WatchResultForTest = true;
+            }
+        }
+
+        [Fact]
+        public void AClockBeforeTheSavedTimeAddsNoOneAndPausingWritesTheTime()
+        {
+            Saved("OffLineDateTime", DateTime.Now.AddDays(1));
+            StartMain();
+            Assert.Equal(0, Customers.GetCurrentCustomerCount());
+
+            Engine.Pause(true);
+            Assert.Contains("\"OffLineDateTime\": \"" + DateTime.Now.ToString("yyyy-MM-dd"), Player.SaveText());
         }
     }
 }
