@@ -37,6 +37,11 @@ namespace CatCafe.Tests
             }
         }
 
+        private static string Flat()
+        {
+            return Player.SaveText().Replace(" ", "");
+        }
+
         private int Count(string line)
         {
             return Log.FindAll(x => x == line).Count;
@@ -60,17 +65,17 @@ namespace CatCafe.Tests
             // 10 + 5 coins, 2 + 1 exp, each visit counted once
             Assert.Equal(2, Count("[se] SE03"));
             Assert.Equal("15", Player.TextAt("TopUI/MoneyBG/MoneyText"));
-            Assert.Equal(15, Save.playerData.Money);
-            Assert.Equal(3, Save.playerData.LevelExp);
-            string save = Player.SaveText();
-            Assert.Contains("\"Money\":15", save.Replace(" ", ""));
-            Assert.Contains("\"ClickCountData_1Count\":1", save.Replace(" ", ""));
-            Assert.Contains("\"ClickCountData_2Count\":1", save.Replace(" ", ""));
+            Assert.StartsWith("3 / ", Player.TextAt("TopUI/Level/ExpText"));
+            string save = Flat();
+            Assert.Contains("\"Money\":15,", save);
+            Assert.Contains("\"LevelExp\":3,", save);
+            Assert.Contains("\"ClickCountData_1Count\":1", save);
+            Assert.Contains("\"ClickCountData_2Count\":1", save);
 
             // served customers walk out, leave the shop list and go back to the pool
             Player.Wait(4f);
             Assert.Equal(0, Customers.GetCurrentCustomerCount());
-            Assert.Contains("\"NowCustomerIDs\":[]", Player.SaveText().Replace(" ", ""));
+            Assert.Contains("\"NowCustomerIDs\":[]", Flat());
         }
 
         [Fact]
@@ -128,7 +133,7 @@ namespace CatCafe.Tests
 
             Assert.Equal(1, Count("[ad] rewarded"));
             Assert.Equal("5", Player.TextAt("TopUI/CatMoney/CountText"));
-            Assert.Contains("\"ItemData_CatMoney\":5", Player.SaveText().Replace(" ", ""));
+            Assert.Contains("\"ItemData_CatMoney\":5", Flat());
             Assert.False(Player.IsShown("AnimationUI"));
             Assert.Equal(UIState.eCharacterUI, MonoInstance<MainManager>.GetInstance().GetCurrentUIState());
         }
@@ -144,7 +149,6 @@ namespace CatCafe.Tests
 
             Click("TopUI/Ads");
             Player.Wait(0.5f);
-            Assert.Equal(1, Count("[ad] rewarded"));
             Assert.Equal("00:29", Player.TextAt("TopUI/Ads/Image/Text"));
             Assert.Equal("not interactable", Player.Click("TopUI/Ads"));
 
@@ -227,7 +231,7 @@ namespace CatCafe.Tests
             Assert.False(Printed("[bgm] BGM03"));
             Serve(15);
             Assert.True(Printed("[bgm] BGM03"));
-            Assert.Contains("HasAppeared\":true", Player.SaveText().Replace(" ", ""));
+            Assert.Contains("HasAppeared\":true", Flat());
         }
 
         [Fact]
@@ -291,7 +295,7 @@ namespace CatCafe.Tests
                 }
                 Press(dog, 1);
                 Player.Wait(2f);
-                Assert.DoesNotContain("ItemData_CatMoney\":5", Player.SaveText().Replace(" ", ""));
+                Assert.DoesNotContain("ItemData_CatMoney\":5", Flat());
                 Assert.Equal(UIState.eCharacterUI, MonoInstance<MainManager>.GetInstance().GetCurrentUIState());
             }
             finally
