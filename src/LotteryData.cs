@@ -16,11 +16,12 @@ public class LotteryData : ISaveData
     } = DateTime.Now;
 
     /// <summary>
-    /// 增減抽獎券, 保持在 0 ~ 6
+    /// 增減抽獎券, 保持在 0 ~ 6, 並存檔
     /// </summary>
     public void AddCount(int count)
     {
         Count = Math.Clamp(Count + count, 0, MAX_COUNT);
+        Save();
     }
 
     public void Load()

@@ -56,6 +56,7 @@ namespace CatCafe.Tests
 
             Restart();
             Assert.Equal(TP(13), Talk());
+            Assert.Equal(5, Save.LotteryData.Count);
         }
 
         [Fact]
