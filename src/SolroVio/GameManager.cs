@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using MEC;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Utage;
@@ -31,15 +30,9 @@ namespace SolroVio
 
         private AdvEngine advEngine;
 
-        /// <summary>
-        /// 劇情結束時呼叫 (LoadAvgScene 會監聽一次)
-        /// </summary>
-        public AdvEvent OnScenarioEnd = new AdvEvent();
-
-        private bool isAvgPlaying;
-
-        private bool isSceneLoading;
-        private float sceneLoadTime;
+        // 劇情場景播放中: 結束後回去的場景, 之後執行的動作
+        private string avgBackScene;
+        private Action avgOnEnd;
 
         #region ===== 系統對話框 =====
         private GameObject dialog1;
@@ -68,13 +61,6 @@ namespace SolroVio
 
         protected void Awake()
         {
-            // 已有一個就不再建立
-            if (GetInstance() && !ReferenceEquals(GetInstance(), this))
-            {
-                Destroy(gameObject);
-                return;
-            }
-
             SetMonoInstance(this);
             DontDestroyOnLoad(gameObject);
 
@@ -88,18 +74,11 @@ namespace SolroVio
 
         protected void Update()
         {
-            if (!advEngine) return;
-
-            // 場景在要求的那一幀結束時才讀取
-            if (isSceneLoading && Time.time > sceneLoadTime)
+            if (avgBackScene != null && advEngine.IsEndScenario)
             {
-                isSceneLoading = false;
-            }
-
-            if (isAvgPlaying && advEngine.IsEndScenario)
-            {
-                isAvgPlaying = false;
-                OnScenarioEnd.Invoke(advEngine);
+                SceneManager.LoadScene(avgBackScene);
+                avgBackScene = null;
+                avgOnEnd?.Invoke();
             }
         }
 
@@ -134,19 +113,12 @@ namespace SolroVio
             {
                 sceneName = TUTORIAL_SCENE;
             }
-            LoadSceneDirect(sceneName);
-        }
-
-        private void LoadSceneDirect(string sceneName)
-        {
-            isSceneLoading = true;
-            sceneLoadTime = Time.time;
             SceneManager.LoadScene(sceneName);
         }
 
         public bool IsLoading()
         {
-            return isSceneLoading || LoadUI.IsLoading;
+            return LoadUI.IsLoading;
         }
 
         #endregion
@@ -158,21 +130,11 @@ namespace SolroVio
         /// </summary>
         public void LoadAvgScene(string scenarioLabel, Action onEnd = null)
         {
-            string backScene = SceneManager.GetActiveScene().name;
+            avgBackScene = SceneManager.GetActiveScene().name;
+            avgOnEnd = onEnd;
 
-            // 只聽一次
-            UnityAction<AdvEngine> onScenarioEnd = null;
-            onScenarioEnd = engine =>
-            {
-                OnScenarioEnd.RemoveListener(onScenarioEnd);
-                LoadSceneDirect(backScene);
-                onEnd?.Invoke();
-            };
-            OnScenarioEnd.AddListener(onScenarioEnd);
-
-            LoadSceneDirect(AVG_SCENE);
+            SceneManager.LoadScene(AVG_SCENE);
             advEngine.JumpScenario(scenarioLabel);
-            isAvgPlaying = true;
         }
 
         public void MainTalkEvent_Gallery(string talkname)
@@ -215,8 +177,7 @@ namespace SolroVio
 
         public bool GetCGUnlock(int id)
         {
-            AppreciationPreset preset = Preset<AppreciationPreset>.Find(id);
-            return preset != null && preset.level <= SaveSystem.playerData.Level;
+            return Preset<AppreciationPreset>.Find(id).level <= SaveSystem.playerData.Level;
         }
 
         #endregion
@@ -227,40 +188,28 @@ namespace SolroVio
         {
             dialog1 = transform.Find("SystemDialog/Dialog1").gameObject;
             dialog1Text = dialog1.transform.Find("Text").GetComponent<Text>();
-            dialog1.transform.Find("OkBtn").GetComponent<Button>().onClick.AddListener(() =>
-            {
-                Action onOk = dialog1OnOk;
-                dialog1OnOk = null;
-                dialog1.SetActive(false);
-                onOk?.Invoke();
-            });
+            dialog1.transform.Find("OkBtn").GetComponent<Button>().onClick.AddListener(() => CloseDialog(dialog1, dialog1OnOk));
             dialog1.SetActive(false);
 
             dialog2 = transform.Find("SystemDialog/Dialog2").gameObject;
             dialog2Text = dialog2.transform.Find("Text").GetComponent<Text>();
-            dialog2.transform.Find("YesBtn").GetComponent<Button>().onClick.AddListener(() => CloseDialog2(true));
-            dialog2.transform.Find("NoBtn").GetComponent<Button>().onClick.AddListener(() => CloseDialog2(false));
+            dialog2.transform.Find("YesBtn").GetComponent<Button>().onClick.AddListener(() => CloseDialog(dialog2, dialog2OnYes));
+            dialog2.transform.Find("NoBtn").GetComponent<Button>().onClick.AddListener(() => CloseDialog(dialog2, dialog2OnNo));
             dialog2.SetActive(false);
 
             dialog3 = transform.Find("SystemDialog/Dialog3").gameObject;
             dialog3Text = dialog3.transform.Find("Text").GetComponent<Text>();
             dialog3ButtonText = dialog3.transform.Find("OkBtn/Text").GetComponent<Text>();
-            dialog3.transform.Find("OkBtn").GetComponent<Button>().onClick.AddListener(() =>
-            {
-                Action onOk = dialog3OnOk;
-                dialog3OnOk = null;
-                dialog3.SetActive(false);
-                onOk?.Invoke();
-            });
+            dialog3.transform.Find("OkBtn").GetComponent<Button>().onClick.AddListener(() => CloseDialog(dialog3, dialog3OnOk));
             dialog3.SetActive(false);
         }
 
-        private void CloseDialog2(bool yes)
+        /// <summary>
+        /// 先關閉對話框, 再執行按鈕的動作
+        /// </summary>
+        private void CloseDialog(GameObject dialog, Action callback)
         {
-            Action callback = yes ? dialog2OnYes : dialog2OnNo;
-            dialog2OnYes = null;
-            dialog2OnNo = null;
-            dialog2.SetActive(false);
+            dialog.SetActive(false);
             callback?.Invoke();
         }
 
@@ -312,7 +261,7 @@ namespace SolroVio
                 {
                     if (rewardType == AdmobManager.RewardType.Training)
                     {
-                        Core.GetUI<PersonalUI>()?.ResetAskingForAdState();
+                        Core.GetUI<PersonalUI>().ResetAskingForAdState();
                     }
                     return;
                 }
@@ -379,7 +328,6 @@ namespace SolroVio
 
         private void SaveOffLineTime()
         {
-            if (SaveSystem == null) return;
             SaveSystem.playerData.OffLineDateTime = DateTime.Now;
             SaveSystem.playerData.Save();
             // 店裡的客人 (集客按鈕、紙箱、加成叫來的還沒存)
