@@ -17,16 +17,13 @@ namespace SolroVio
             base.Awake();
             DontDestroyOnLoad(gameObject);
 
+            // 套用存檔的靜音設定
+            SaveSystem saveSystem = GetSaveSystem();
             bgmSource = gameObject.AddComponent<AudioSource>();
             bgmSource.loop = true;
+            bgmSource.mute = saveSystem.BgmMute;
             seSource = gameObject.AddComponent<AudioSource>();
-
-            ApplySavedMute();
-        }
-
-        protected void Start()
-        {
-            ApplySavedMute();
+            seSource.mute = saveSystem.SoundMute;
         }
 
         public void PlayOneShot(string clipName)
@@ -36,7 +33,6 @@ namespace SolroVio
 
         public void PlayOneShot(AudioClip clip)
         {
-            if (!clip) return;
             seSource.PlayOneShot(clip);
         }
 
@@ -45,7 +41,6 @@ namespace SolroVio
         /// </summary>
         public void OnPlayClip(string clipName)
         {
-            if (string.IsNullOrEmpty(clipName)) return;
             bgmSource.clip = Resources.Load<AudioClip>(SOUND_PATH + clipName);
             bgmSource.Play();
         }
@@ -53,38 +48,18 @@ namespace SolroVio
         public void MuteBGM(bool mute)
         {
             bgmSource.mute = mute;
-            SaveSystem saveSystem = GetSaveSystem();
-            if (saveSystem != null)
-            {
-                saveSystem.BgmMute = mute;
-            }
+            GetSaveSystem().BgmMute = mute;
         }
 
         public void MuteSound(bool mute)
         {
             seSource.mute = mute;
-            SaveSystem saveSystem = GetSaveSystem();
-            if (saveSystem != null)
-            {
-                saveSystem.SoundMute = mute;
-            }
-        }
-
-        /// <summary>
-        /// 套用存檔的靜音設定
-        /// </summary>
-        private void ApplySavedMute()
-        {
-            SaveSystem saveSystem = GetSaveSystem();
-            if (saveSystem == null) return;
-            bgmSource.mute = saveSystem.BgmMute;
-            seSource.mute = saveSystem.SoundMute;
+            GetSaveSystem().SoundMute = mute;
         }
 
         private SaveSystem GetSaveSystem()
         {
-            GameManager gameManager = MonoInstance<GameManager>.GetInstance();
-            return gameManager ? gameManager.SaveSystem : null;
+            return MonoInstance<GameManager>.GetInstance().SaveSystem;
         }
     }
 }

@@ -20,7 +20,7 @@ namespace SolroVio
         {
             runningCount++;
             MonoInstance<GameManager>.GetInstance().GetObserverEvent()?.LoadUIShow.Notify();
-            action?.Invoke();
+            action();
             Timing.RunCoroutine(_HideLoading(time));
         }
 
@@ -28,11 +28,7 @@ namespace SolroVio
         {
             yield return Timing.WaitForSeconds(time);
             runningCount--;
-            GameManager gameManager = MonoInstance<GameManager>.GetInstance();
-            if (gameManager)
-            {
-                gameManager.GetObserverEvent()?.LoadUIHide.Notify();
-            }
+            MonoInstance<GameManager>.GetInstance().GetObserverEvent()?.LoadUIHide.Notify();
         }
     }
 }

@@ -11,11 +11,6 @@ namespace SolroVio
 
         public static T GetInstance()
         {
-            // 已被銷毀的實體不再回傳
-            if (!ReferenceEquals(instance, null) && !instance)
-            {
-                instance = null;
-            }
             return instance;
         }
 

@@ -154,7 +154,7 @@ namespace SolroVio
             while (playerData.Level <= Preset<LevelPreset>.Length)
             {
                 LevelPreset preset = Preset<LevelPreset>.Find(playerData.Level);
-                if (preset == null || playerData.LevelExp < preset.exp)
+                if (playerData.LevelExp < preset.exp)
                 {
                     break;
                 }
@@ -250,8 +250,7 @@ namespace SolroVio
 
         private ObserverEvent GetObserverEvent()
         {
-            GameManager gameManager = MonoInstance<GameManager>.GetInstance();
-            return gameManager ? gameManager.GetObserverEvent() : null;
+            return MonoInstance<GameManager>.GetInstance().GetObserverEvent();
         }
     }
 }
