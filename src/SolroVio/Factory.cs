@@ -93,21 +93,6 @@ namespace SolroVio
                     };
                     break;
 
-                case ClerkSkillType.CartonAppear://小幫手
-
-                    //放貓牌的時間頻率提升
-                    skillCondition = () =>
-                    {
-                        // args[0] and args[1] are both passed on as the change to the cycle time
-                        // range.
-                        Core.GetSystem<TimeSystem>().AddCartonRandomCycleTime(args[0], args[1]);
-                    };
-                    resetSkillCondition = () =>
-                    {
-                        Core.GetSystem<TimeSystem>().SetCartonRandomCycleTime(ConstData.AUTO_ADD_CARTON_RANDOM_CYCLE_TIME.x, ConstData.AUTO_ADD_CARTON_RANDOM_CYCLE_TIME.y);
-                    };
-
-                    break;
                 case ClerkSkillType.BossAppear:
                     //提升貓爪老闆出現的機率
                     skillCondition = () =>
@@ -121,19 +106,6 @@ namespace SolroVio
                     };
 
                     break;
-                case ClerkSkillType.EloquenceAttack:
-                    //提升能言的攻擊力
-                    skillCondition = () =>
-                    {
-                        Core.GetSystem<TrainingSystem>().EloquenceAtkBuff += args[0];
-                    };
-                    resetSkillCondition = () =>
-                    {
-                        Core.GetSystem<TrainingSystem>().EloquenceAtkBuff = 0;
-                    };
-
-                    break;
-
                 case ClerkSkillType.OnLineCustomer://小幫手
 
                     //線上累積顧客數提升
@@ -149,15 +121,8 @@ namespace SolroVio
 
                     break;
                 default:
-                    // Unknown skill types get no-op actions, so callers always receive a usable
-                    // Skill.
-                    skillCondition = () =>
-                    {
-                    };
-                    resetSkillCondition = () =>
-                    {
-                    };
-                    break;
+                    // 紙箱與口才只動到兩個場景共用的系統, 和教學的Factory相同
+                    return base.GetClerkSkill(type, args);
             }
             return new Skill(skillCondition, resetSkillCondition);
         }
