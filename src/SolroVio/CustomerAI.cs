@@ -62,8 +62,7 @@ namespace SolroVio
                     if (MoveTo(new Vector3(rectTransform.localPosition.x, LEAVE_Y), LEAVE_SPEED))
                     {
                         action = ENUM_CAIState.Exit;
-                        if (onLeft != null)
-                            onLeft();
+                        onLeft();
                     }
                     break;
             }

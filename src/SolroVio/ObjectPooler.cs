@@ -31,12 +31,7 @@ namespace SolroVio
         /// </summary>
         public GameObject GetObjectFromPool(GameObject prefab)
         {
-            if (!prefab) return null;
-
             List<GameObject> pool = GetPool(prefab);
-            // 跳過已被銷毀的
-            pool.RemoveAll(obj => !obj);
-
             for (int i = 0; i < pool.Count; i++)
             {
                 if (!pool[i].activeSelf)
@@ -57,10 +52,7 @@ namespace SolroVio
         /// </summary>
         public void ReturnToPool(GameObject obj)
         {
-            if (obj)
-            {
-                obj.SetActive(false);
-            }
+            obj.SetActive(false);
         }
 
         private List<GameObject> GetPool(GameObject prefab)

@@ -12,7 +12,6 @@ namespace SolroVio
 
         public void Register(Action listener)
         {
-            if (listener == null) return;
             listeners.Add(listener);
         }
 

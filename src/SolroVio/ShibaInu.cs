@@ -37,7 +37,7 @@ namespace SolroVio
 
             // 停留時間到了就離開
             stayTime += Time.deltaTime;
-            if (stayTime >= STAY_TIME && Movement.action != ENUM_CAIState.Leave && Movement.action != ENUM_CAIState.Exit)
+            if (stayTime >= STAY_TIME)
             {
                 Movement.action = ENUM_CAIState.Leave;
             }

@@ -19,15 +19,13 @@ namespace SolroVio
         // 發動技能 (連續呼叫會疊加)
         public void Launch()
         {
-            if (skillCondition != null)
-                skillCondition();
+            skillCondition();
         }
 
         // 解除技能
         public void Release()
         {
-            if (resetSkillCondition != null)
-                resetSkillCondition();
+            resetSkillCondition();
         }
     }
 }

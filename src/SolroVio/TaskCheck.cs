@@ -16,7 +16,7 @@ namespace SolroVio
 
         public bool Check()
         {
-            return check != null && check();
+            return check();
         }
     }
 }
