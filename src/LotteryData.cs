@@ -9,11 +9,11 @@ public class LotteryData : ISaveData
 
     public int Count {
         get; private set;
-    } = MAX_COUNT;
+    }
 
     public DateTime CompleteTime {
         get; set;
-    } = DateTime.Now;
+    }
 
     /// <summary>
     /// 增減抽獎券, 保持在 0 ~ 6, 並存檔
@@ -32,7 +32,7 @@ public class LotteryData : ISaveData
         }
 
         isLoading = true;
-        Count = Math.Clamp(ES3.Load<int>("LotteryCount", MAX_COUNT), 0, MAX_COUNT);
+        Count = ES3.Load<int>("LotteryCount", MAX_COUNT);
         CompleteTime = ES3.Load<DateTime>("LotteryCompleteTime", DateTime.Now);
         isLoading = false;
     }

@@ -9,7 +9,7 @@ public class NowCustomerIDsData : ISaveData
 
     public List<int> IDs {
         get; private set;
-    } = new List<int>();
+    }
 
     public void Load()
     {

@@ -7,7 +7,7 @@ public class TrainingCompleteTimeData : ISaveData
 {
     public DateTime CompleteTime {
         get; set;
-    } = DateTime.Now;
+    }
 
     public void Load()
     {

@@ -27,11 +27,8 @@ namespace SolroVio
         /// </summary>
         public void SetDectorationSprite(int decorationID)
         {
-            LayoutPreset preset = Preset<LayoutPreset>.Find(decorationID);
-            if (preset == null)
-                return;
-
-            bgImage.sprite = MonoInstance<MainManager>.GetInstance().Factory.GetDecorationSprite(preset.path);
+            string path = Preset<LayoutPreset>.Find(decorationID).path;
+            bgImage.sprite = MonoInstance<MainManager>.GetInstance().Factory.GetDecorationSprite(path);
         }
     }
 }

@@ -31,16 +31,15 @@ namespace SolroVio
         public Clerk(ClerkPreset preset)
         {
             int clothCount = preset.imagePathes.Length;
-            int slotCount = ConstData.TIME_INTERVAL.Length;
 
             Data = new ClerkInfo();
             Data.ID = preset.ID;
             Data.Sprites = new Sprite[clothCount];
 
-            TimeTalks = new string[clothCount][];
+            TimeTalks = preset.timeTalks;
             TimeTalkVoices = new AudioClip[clothCount][];
             TimeTalkSprites = new Sprite[clothCount][];
-            Talks = new string[clothCount][];
+            Talks = preset.talks;
             TalkVoices = new AudioClip[clothCount][];
             TalkSprites = new Sprite[clothCount][];
             StartTalkVoice = new AudioClip[clothCount];
@@ -52,25 +51,21 @@ namespace SolroVio
                 Data.Sprites[cloth] = sprite;
 
                 #region 時段台詞
-                string[] timeTexts = GetRow(preset.timeTalks, cloth);
-                TimeTalks[cloth] = new string[slotCount];
+                int slotCount = TimeTalks[cloth].Length;
                 TimeTalkVoices[cloth] = new AudioClip[slotCount];
                 TimeTalkSprites[cloth] = new Sprite[slotCount];
                 for (int slot = 0; slot < slotCount; slot++)
                 {
-                    // 表中缺少的時段以空字串補上
-                    TimeTalks[cloth][slot] = slot < timeTexts.Length ? timeTexts[slot] : "";
                     TimeTalkVoices[cloth][slot] = Resources.Load<AudioClip>($"{VOICE_PATH}Clerk{preset.ID}_{cloth}_T{slot}");
                     TimeTalkSprites[cloth][slot] = sprite;
                 }
                 #endregion
 
                 #region 隨機台詞
-                string[] texts = GetRow(preset.talks, cloth);
-                Talks[cloth] = texts;
-                TalkVoices[cloth] = new AudioClip[texts.Length];
-                TalkSprites[cloth] = new Sprite[texts.Length];
-                for (int i = 0; i < texts.Length; i++)
+                int talkCount = Talks[cloth].Length;
+                TalkVoices[cloth] = new AudioClip[talkCount];
+                TalkSprites[cloth] = new Sprite[talkCount];
+                for (int i = 0; i < talkCount; i++)
                 {
                     TalkVoices[cloth][i] = Resources.Load<AudioClip>($"{VOICE_PATH}Clerk{preset.ID}_{cloth}_{i}");
                     TalkSprites[cloth][i] = sprite;
@@ -82,14 +77,6 @@ namespace SolroVio
 
             // 技能只在 Launch 時才作用，所以在教學場景建立也無妨
             Skill = new SolroVio.Factory().GetClerkSkill(preset.skillType.ToEnum(ClerkSkillType.Null), preset.skillArgs);
-        }
-
-        // 取出某套服裝的台詞，沒有資料時回傳空陣列
-        private static string[] GetRow(string[][] table, int cloth)
-        {
-            if (table == null || cloth >= table.Length || table[cloth] == null)
-                return new string[0];
-            return table[cloth];
         }
     }
 }

@@ -21,7 +21,7 @@ namespace SolroVio
         public static T ToEnum<T>(this string value, T defaultValue) where T : struct, Enum
         {
             T result;
-            if (!string.IsNullOrEmpty(value) && Enum.TryParse(value, true, out result))
+            if (Enum.TryParse(value, true, out result))
             {
                 return result;
             }

@@ -76,8 +76,7 @@ namespace SolroVio
 
         private void ResetCartonTime()
         {
-            // 至少1秒，避免技能把範圍減到0以下
-            cartonTime = Math.Max(1f, Tools.GetRandom(cartonTimeMin, cartonTimeMax));
+            cartonTime = Tools.GetRandom(cartonTimeMin, cartonTimeMax);
         }
 
         private void UpdateCarton(float deltaTime)
@@ -177,11 +176,7 @@ namespace SolroVio
         public void AddOffLineAccumulatingCustomers()
         {
             DateTime offLineDateTime = MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.OffLineDateTime;
-            double minutes = (DateTime.Now - offLineDateTime).TotalMinutes;
-            if (minutes <= 0)
-                return;
-
-            int count = (int)(minutes / OFFLINE_MINUTES_PER_CUSTOMER);
+            int count = (int)((DateTime.Now - offLineDateTime).TotalMinutes / OFFLINE_MINUTES_PER_CUSTOMER);
             int space = Core.GetUI<ClickObjectUI>().MaxCustomerCount_OffLine - Core.GetSystem<CustomerSystem>().GetCurrentCustomerCount();
             count = Math.Min(count, space);
 

@@ -32,9 +32,6 @@ namespace SolroVio
         /// </summary>
         public static float GetClerkLoveRate(float currentFill, ref int exp, ref int level)
         {
-            if (level < 1) level = 1;
-            if (exp < 0) exp = 0;
-
             while (level < LOVE_MAX_LEVEL && exp >= LOVE_EXP_PER_LEVEL)
             {
                 exp -= LOVE_EXP_PER_LEVEL;
@@ -77,7 +74,7 @@ namespace SolroVio
             int exp = data.LoveExps[clothIndex];
             int level = data.LoveLevels[clothIndex];
             GetClerkLoveRate(0f, ref exp, ref level);
-            return level >= LOVE_MAX_LEVEL && exp >= LOVE_EXP_PER_LEVEL;
+            return level >= LOVE_MAX_LEVEL;
         }
 
         private static TimeSpan ParseTime(string time)

@@ -23,34 +23,15 @@ namespace SolroVio
         }
 
         static List<T> rows;
-        static Dictionary<int, T> rowsByID;
 
+        // 表格依 ID 排好, 從 1 開始連續
         static void Load()
         {
             if (rows != null)
                 return;
 
-            rows = new List<T>();
-            rowsByID = new Dictionary<int, T>();
-
             TextAsset asset = Resources.Load<TextAsset>("Preset/" + typeof(T).Name);
-            if (asset == null)
-            {
-                Debug.Log("Preset not found: " + typeof(T).Name);
-                return;
-            }
-
-            PresetTable table = JsonUtility.FromJson<PresetTable>(asset.text);
-            if (table == null || table.items == null)
-                return;
-
-            rows.AddRange(table.items);
-            // 依 ID 排序
-            rows.Sort((a, b) => a.ID.CompareTo(b.ID));
-            foreach (T row in rows)
-            {
-                rowsByID[row.ID] = row;
-            }
+            rows = new List<T>(JsonUtility.FromJson<PresetTable>(asset.text).items);
         }
 
         #endregion
@@ -63,8 +44,7 @@ namespace SolroVio
         public static T Find(int id)
         {
             Load();
-            T row;
-            return rowsByID.TryGetValue(id, out row) ? row : null;
+            return rows.Find(row => row.ID == id);
         }
 
         /// <summary>
