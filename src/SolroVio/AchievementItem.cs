@@ -14,8 +14,6 @@ namespace SolroVio
         public AchievementPreset Preset { get; private set; }
         public bool IsReceived { get; private set; }
 
-        private Text title;
-        private Text description;
         private Button receiveButton;
         private Text receiveText;
         private GameObject received;
@@ -33,8 +31,8 @@ namespace SolroVio
             Transform = transform;
             Preset = preset;
 
-            title = transform.Find("Title").GetComponent<Text>();
-            description = transform.Find("Description").GetComponent<Text>();
+            transform.Find("Title").GetComponent<Text>().text = preset.title;
+            transform.Find("Description").GetComponent<Text>().text = preset.description;
             receiveButton = transform.Find("ReceiveBtn").GetComponent<Button>();
             receiveText = receiveButton.transform.Find("Text").GetComponent<Text>();
             received = transform.Find("Received").gameObject;
@@ -56,12 +54,9 @@ namespace SolroVio
         /// </summary>
         public void Update()
         {
-            title.text = Preset.title;
-            description.text = Preset.description;
-
             bool complete = CheckComplete();
             receiveButton.gameObject.SetActive(!IsReceived);
-            receiveButton.interactable = complete && !IsReceived;
+            receiveButton.interactable = complete;
             receiveText.text = complete ? "領取" : "未達成";
             received.SetActive(IsReceived);
         }
@@ -73,10 +68,6 @@ namespace SolroVio
 
         private void OnClickReceive()
         {
-            // 未達成或已領取時不處理
-            if (IsReceived || !CheckComplete())
-                return;
-
             MonoInstance<MainManager>.GetInstance().GetReward(reward, Preset.count);
 
             IsReceived = true;

@@ -12,19 +12,13 @@ namespace SolroVio
 
         protected new void SetBGCloseButton()
         {
-            Transform bg = rootUI.transform.Find("BG");
-            if (!bg) return;
-            bgButton = bg.GetComponent<Button>();
-            if (!bgButton) return;
+            bgButton = rootUI.transform.Find("BG").GetComponent<Button>();
             bgButton.onClick.AddListener(CloseCurrentUI);
         }
 
         protected new void SetBGCloseButtonInteractable(bool interactable)
         {
-            if (bgButton)
-            {
-                bgButton.interactable = interactable;
-            }
+            bgButton.interactable = interactable;
         }
 
         /// <summary>

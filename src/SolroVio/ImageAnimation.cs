@@ -20,13 +20,12 @@ namespace SolroVio
 
         private void Update()
         {
-            if (sprites == null || sprites.Length == 0)
+            // 圖鑑的圖示在選到客人前還沒有圖
+            if (sprites == null)
                 return;
 
             if (image == null)
                 image = GetComponent<Image>();
-            if (image == null)
-                return;
 
             timer += Time.deltaTime;
             if (timer < FRAME_TIME)

@@ -12,7 +12,6 @@ namespace SolroVio
 
         public void Initialize()
         {
-            EloquenceAtkBuff = 0;
         }
 
         public void Release()
