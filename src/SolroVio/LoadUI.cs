@@ -9,16 +9,11 @@ namespace SolroVio
     /// </summary>
     public class LoadUI
     {
-        private int runningCount;
-
-        public bool IsLoading
-        {
-            get { return runningCount > 0; }
-        }
+        public bool IsLoading { get; private set; }
 
         public void LoadingAction(Action action, float time)
         {
-            runningCount++;
+            IsLoading = true;
             MonoInstance<GameManager>.GetInstance().GetObserverEvent()?.LoadUIShow.Notify();
             action();
             Timing.RunCoroutine(_HideLoading(time));
@@ -27,7 +22,7 @@ namespace SolroVio
         private IEnumerator<float> _HideLoading(float time)
         {
             yield return Timing.WaitForSeconds(time);
-            runningCount--;
+            IsLoading = false;
             MonoInstance<GameManager>.GetInstance().GetObserverEvent()?.LoadUIHide.Notify();
         }
     }

@@ -59,20 +59,17 @@ namespace SolroVio
 
             if (moveX > SWIPE_DISTANCE)
             {
-                if (turnLeft != null)
-                    turnLeft();
+                turnLeft();
             }
             else if (moveX < -SWIPE_DISTANCE)
             {
-                if (turnRight != null)
-                    turnRight();
+                turnRight();
             }
         }
 
         private bool IsBlocked()
         {
-            GameManager gameManager = MonoInstance<GameManager>.GetInstance();
-            if (gameManager && gameManager.IsSystemUIOpen())
+            if (MonoInstance<GameManager>.GetInstance().IsSystemUIOpen())
                 return true;
 
             for (Transform t = transform; t != null; t = t.parent)

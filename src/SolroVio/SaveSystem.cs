@@ -148,7 +148,7 @@ namespace SolroVio
         /// </summary>
         public void AddExp(int exp)
         {
-            playerData.LevelExp = Math.Max(0, playerData.LevelExp + exp);
+            playerData.LevelExp += exp;
 
             bool isLevelUp = false;
             while (playerData.Level <= Preset<LevelPreset>.Length)
