@@ -20,11 +20,9 @@ namespace SolroVio
             currentClickCount = clickCount;
         }
 
+        // 開封後就隱藏, 點不到
         public override void OnClick()
         {
-            if (currentClickCount <= 0)
-                return;
-
             MonoInstance<MainManager>.GetInstance().observerEvent.ClickCarton.Notify();
 
             currentClickCount--;

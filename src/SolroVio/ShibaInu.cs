@@ -43,11 +43,9 @@ namespace SolroVio
             }
         }
 
+        // 離開或被點後就隱藏, 點不到
         public override void OnClick()
         {
-            if (!isValid)
-                return;
-
             isValid = false;
             GameObject.SetActive(false);
             MonoInstance<MainManager>.GetInstance().SetAnimationUIType(AnimationTypeUI.Dog);
