@@ -46,37 +46,39 @@ namespace SolroVio
 
             for (int cloth = 0; cloth < clothCount; cloth++)
             {
-                // 台詞時的立繪 = 該服裝的立繪
                 Sprite sprite = Resources.Load<Sprite>(SPRITE_PATH + preset.imagePathes[cloth]);
                 Data.Sprites[cloth] = sprite;
 
-                #region 時段台詞
-                int slotCount = TimeTalks[cloth].Length;
-                TimeTalkVoices[cloth] = new AudioClip[slotCount];
-                TimeTalkSprites[cloth] = new Sprite[slotCount];
-                for (int slot = 0; slot < slotCount; slot++)
-                {
-                    TimeTalkVoices[cloth][slot] = Resources.Load<AudioClip>($"{VOICE_PATH}Clerk{preset.ID}_{cloth}_T{slot}");
-                    TimeTalkSprites[cloth][slot] = sprite;
-                }
-                #endregion
+                string voicePrefix = $"Clerk{preset.ID}_{cloth}_";
+                TimeTalkVoices[cloth] = LoadVoices(voicePrefix + "T", TimeTalks[cloth].Length);
+                TalkVoices[cloth] = LoadVoices(voicePrefix, Talks[cloth].Length);
+                StartTalkVoice[cloth] = Resources.Load<AudioClip>(VOICE_PATH + voicePrefix + "Start");
 
-                #region 隨機台詞
-                int talkCount = Talks[cloth].Length;
-                TalkVoices[cloth] = new AudioClip[talkCount];
-                TalkSprites[cloth] = new Sprite[talkCount];
-                for (int i = 0; i < talkCount; i++)
-                {
-                    TalkVoices[cloth][i] = Resources.Load<AudioClip>($"{VOICE_PATH}Clerk{preset.ID}_{cloth}_{i}");
-                    TalkSprites[cloth][i] = sprite;
-                }
-                #endregion
-
-                StartTalkVoice[cloth] = Resources.Load<AudioClip>($"{VOICE_PATH}Clerk{preset.ID}_{cloth}_Start");
+                // 台詞的立繪 = 該服裝的立繪
+                TimeTalkSprites[cloth] = Repeat(sprite, TimeTalks[cloth].Length);
+                TalkSprites[cloth] = Repeat(sprite, Talks[cloth].Length);
             }
 
             // 技能只在 Launch 時才作用，所以在教學場景建立也無妨
             Skill = new SolroVio.Factory().GetClerkSkill(preset.skillType.ToEnum(ClerkSkillType.Null), preset.skillArgs);
+        }
+
+        // 第 i 句的語音是 prefix + i
+        private static AudioClip[] LoadVoices(string prefix, int count)
+        {
+            AudioClip[] voices = new AudioClip[count];
+            for (int i = 0; i < count; i++)
+            {
+                voices[i] = Resources.Load<AudioClip>(VOICE_PATH + prefix + i);
+            }
+            return voices;
+        }
+
+        private static Sprite[] Repeat(Sprite sprite, int count)
+        {
+            Sprite[] sprites = new Sprite[count];
+            Array.Fill(sprites, sprite);
+            return sprites;
         }
     }
 }
