@@ -27,7 +27,6 @@ namespace SolroVio
         private float bonusAddTime;
 
         private ObserverEvent observerEvent;
-        private Action kanbanEffectStartAction;
 
         public void Initialize()
         {
@@ -37,18 +36,18 @@ namespace SolroVio
             showAdsTime = SHOW_ADS_TIME;
 
             observerEvent = MonoInstance<MainManager>.GetInstance().observerEvent;
-
-            // 使用看板：一段時間內客人自動上門
-            kanbanEffectStartAction = () =>
-            {
-                StartCustomerBonus(KANBAN_BONUS_TIME);
-            };
-            observerEvent.KanbanEffectStart.Register(kanbanEffectStartAction);
+            observerEvent.KanbanEffectStart.Register(KanbanEffectStart);
         }
 
         public void Release()
         {
-            observerEvent.KanbanEffectStart.Remove(kanbanEffectStartAction);
+            observerEvent.KanbanEffectStart.Remove(KanbanEffectStart);
+        }
+
+        // 使用看板：一段時間內客人自動上門
+        private void KanbanEffectStart()
+        {
+            StartCustomerBonus(KANBAN_BONUS_TIME);
         }
 
         public void Update()
