@@ -34,6 +34,11 @@ namespace SolroVio
         private string avgBackScene;
         private Action avgOnEnd;
 
+        /// <summary>
+        /// 劇情場景的劇情結束時呼叫
+        /// </summary>
+        private AdvEvent onAvgEnd = new AdvEvent();
+
         #region ===== 系統對話框 =====
         private GameObject dialog1;
         private Text dialog1Text;
@@ -68,6 +73,7 @@ namespace SolroVio
             SaveSystem.LoadAll();
             LoadUI = new LoadUI();
             advEngine = gameObject.AddComponent<AdvEngine>();
+            onAvgEnd.AddListener(BackFromAvgScene);
 
             InitializeDialogs();
         }
@@ -76,10 +82,15 @@ namespace SolroVio
         {
             if (avgBackScene != null && advEngine.IsEndScenario)
             {
-                SceneManager.LoadScene(avgBackScene);
-                avgBackScene = null;
-                avgOnEnd?.Invoke();
+                onAvgEnd.Invoke(advEngine);
             }
+        }
+
+        private void BackFromAvgScene(AdvEngine engine)
+        {
+            SceneManager.LoadScene(avgBackScene);
+            avgBackScene = null;
+            avgOnEnd?.Invoke();
         }
 
         /// <summary>
