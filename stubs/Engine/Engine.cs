@@ -93,7 +93,6 @@ namespace UnityEngine
             Time.deltaTime = 0f;
             Time.time = 0f;
             Application.ResetSettings();
-            Screen.ResetSettings();
         }
 
         public static void Quit()

@@ -2,7 +2,6 @@
 // attributes, JsonUtility, NetworkReachability, RuntimePlatform), for running the game's scripts without Unity.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -15,14 +14,8 @@ namespace UnityEngine
 
     public static class Screen
     {
-        public static int width { get; set; } = 720;
-        public static int height { get; set; } = 1280;
-
-        internal static void ResetSettings()
-        {
-            width = 720;
-            height = 1280;
-        }
+        public static int width { get { return 720; } }
+        public static int height { get { return 1280; } }
     }
 
     public enum NetworkReachability
@@ -34,24 +27,14 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
     }
 
     public static class Application
     {
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
-
-        public static string persistentDataPath
-        {
-            get { return Directory.GetCurrentDirectory(); }
-        }
 
         public static void OpenURL(string url)
         {
@@ -71,16 +54,6 @@ namespace UnityEngine
         {
             Engine.Print("[log] " + message);
         }
-
-        public static void LogWarning(object message)
-        {
-            Engine.Print("[log] " + message);
-        }
-
-        public static void LogError(object message)
-        {
-            Engine.Print("[log] " + message);
-        }
     }
 
     // Unity: CanvasGroup : Behaviour.
@@ -94,11 +67,8 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]
     public class HeaderAttribute : Attribute
     {
-        public readonly string header;
-
         public HeaderAttribute(string header)
         {
-            this.header = header;
         }
     }
 
@@ -115,11 +85,6 @@ namespace UnityEngine
         public static T FromJson<T>(string json)
         {
             return JsonSerializer.Deserialize<T>(json, options);
-        }
-
-        public static string ToJson(object obj)
-        {
-            return JsonSerializer.Serialize(obj, obj.GetType(), options);
         }
     }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> placeholders = new Dictionary<string, Object>();
 
         // Folder of the data files (Preset/*.json).
-        public static string Root { get; set; } = Path.Combine(AppContext.BaseDirectory, "Resources");
+        static readonly string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         // The object tree becomes an asset (out of the scene). Build it inactive so that no Awake
         // runs on it; the asset's root is made active again here.
@@ -28,22 +28,17 @@ namespace UnityEngine
             prefabs[path] = prefab;
         }
 
+        // The game loads only prefabs this way.
         public static Object Load(string path)
         {
-            GameObject prefab;
-            if (prefabs.TryGetValue(path, out prefab))
-                return prefab;
-            TextAsset text = LoadText(path);
-            if ((object)text != null)
-                return text;
             return LoadGameObject(path);
         }
 
         public static T Load<T>(string path) where T : Object
         {
             Type t = typeof(T);
-            if (t == typeof(GameObject) || t == typeof(Object))
-                return (T)Load(path);
+            if (t == typeof(GameObject))
+                return (T)(Object)LoadGameObject(path);
             if (typeof(Component).IsAssignableFrom(t))
                 return LoadGameObject(path).GetComponent<T>();
             if (t == typeof(TextAsset))
@@ -55,32 +50,23 @@ namespace UnityEngine
         static GameObject LoadGameObject(string path)
         {
             GameObject prefab;
-            if (prefabs.TryGetValue(path, out prefab))
-                return prefab;
-            Object cached;
-            if (placeholders.TryGetValue("GameObject:" + path, out cached))
-                return (GameObject)cached;
-            GameObject go = new GameObject(LastPart(path));
-            go.made = true;
-            go.transform.Detach();
-            go.asset = true;
-            placeholders["GameObject:" + path] = go;
-            return go;
+            if (!prefabs.TryGetValue(path, out prefab))
+            {
+                prefab = new GameObject(LastPart(path));
+                prefab.made = true;
+                RegisterPrefab(path, prefab);
+            }
+            return prefab;
         }
 
         static TextAsset LoadText(string path)
         {
-            foreach (string ext in new[] { ".json", ".txt" })
-            {
-                string file = Path.Combine(Root, path + ext);
-                if (File.Exists(file))
-                {
-                    TextAsset asset = new TextAsset(File.ReadAllText(file));
-                    asset.name = LastPart(path);
-                    return asset;
-                }
-            }
-            return null;
+            string file = Path.Combine(root, path + ".json");
+            if (!File.Exists(file))
+                return null;
+            TextAsset asset = new TextAsset(File.ReadAllText(file));
+            asset.name = LastPart(path);
+            return asset;
         }
 
         static Object Placeholder(Type t, string path)
@@ -92,7 +78,7 @@ namespace UnityEngine
             Object o;
             if (t == typeof(Sprite))
                 o = Sprite.Create(new Texture2D(100, 100), new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f));
-            else if (t == typeof(Texture2D) || t == typeof(Texture))
+            else if (t == typeof(Texture2D))
                 o = new Texture2D(100, 100);
             else
                 o = (Object)Activator.CreateInstance(t, true);
@@ -126,17 +112,12 @@ namespace UnityEngine
     public sealed class Sprite : Object
     {
         public Rect rect { get; private set; }
-        public Texture2D texture { get; private set; }
-        public Vector2 pivot { get; private set; }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             Sprite s = new Sprite();
-            s.texture = texture;
             s.rect = rect;
-            s.pivot = pivot;
-            if ((object)texture != null)
-                s.name = texture.name;
+            s.name = texture.name;
             return s;
         }
     }
