@@ -11,13 +11,13 @@ namespace UnityEngine
 
         public bool IsName(string name)
         {
-            return state != null && state == name;
+            return state == name;
         }
     }
 
     public class Animator : Behaviour
     {
-        Dictionary<string, string> transitions = new Dictionary<string, string>();
+        readonly Dictionary<string, string> transitions = new Dictionary<string, string>();
         string state;
         int age;
 
@@ -30,7 +30,7 @@ namespace UnityEngine
             set
             {
                 startState = value;
-                if (state == null && enabled && (object)gameObject != null && gameObject.activeInHierarchy)
+                if (state == null && enabled && gameObject.activeInHierarchy)
                     Play(value);
             }
         }
@@ -70,11 +70,6 @@ namespace UnityEngine
                 return;
             }
             age++;
-        }
-
-        internal override void AfterClone()
-        {
-            transitions = new Dictionary<string, string>(transitions);
         }
     }
 }

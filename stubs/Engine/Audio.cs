@@ -10,23 +10,16 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool loop { get; set; }
         public bool mute { get; set; }
-        public float volume { get; set; } = 1f;
 
         public void Play()
         {
-            if ((object)clip == null)
-                return;
             if (!mute)
                 Engine.Print("[bgm] " + clip.name);
         }
 
-        public void Stop()
+        public void PlayOneShot(AudioClip clip)
         {
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
-        {
-            if ((object)clip != null && !mute)
+            if (!mute)
                 Engine.Print("[se] " + clip.name);
         }
     }

@@ -441,12 +441,6 @@ namespace UnityEngine
                 if ((object)c != null && !(c is Transform))
                     Remap(c, map);
             }
-            foreach (Object value in new List<Object>(map.Values))
-            {
-                Component c = value as Component;
-                if ((object)c != null)
-                    c.AfterClone();
-            }
             if ((object)parent != null)
             {
                 copy.transform.Detach();

@@ -147,11 +147,6 @@ namespace UnityEngine
         {
             return owner.GetComponentsInChildren<T>();
         }
-
-        // Called on the copy after Instantiate, when the fields have been remapped.
-        internal virtual void AfterClone()
-        {
-        }
     }
 
     public class Behaviour : Component

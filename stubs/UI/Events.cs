@@ -21,11 +21,6 @@ namespace UnityEngine.Events
             calls.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            calls.Remove(call);
-        }
-
         public override void RemoveAllListeners()
         {
             calls.Clear();

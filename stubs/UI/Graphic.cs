@@ -6,13 +6,7 @@ namespace UnityEngine.UI
 {
     public class Graphic : MonoBehaviour
     {
-        private Color graphicColor = Color.white;
-
-        public virtual Color color
-        {
-            get { return graphicColor; }
-            set { graphicColor = value; }
-        }
+        public virtual Color color { get; set; } = Color.white;
 
         // Every transform is a RectTransform in this stand-in.
         public RectTransform rectTransform
@@ -29,13 +23,7 @@ namespace UnityEngine.UI
 
     public class Text : Graphic
     {
-        private string textValue = string.Empty;
-
-        public virtual string text
-        {
-            get { return textValue; }
-            set { textValue = value; }
-        }
+        public virtual string text { get; set; } = string.Empty;
     }
 
     public class Image : Graphic
@@ -44,21 +32,13 @@ namespace UnityEngine.UI
 
         public float fillAmount { get; set; } = 1f;
 
-        // Size of the sprite; blank placeholders count as 100 x 100.
+        // Size of the sprite (blank placeholders are 100 x 100).
         public override void SetNativeSize()
         {
-            if (!sprite)
+            if (sprite)
             {
-                return;
+                rectTransform.sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height);
             }
-            float w = sprite.rect.width;
-            float h = sprite.rect.height;
-            if (w <= 0 || h <= 0)
-            {
-                w = 100f;
-                h = 100f;
-            }
-            rectTransform.sizeDelta = new Vector2(w, h);
         }
     }
 }

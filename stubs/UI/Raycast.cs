@@ -26,11 +26,6 @@ namespace UnityEngine.EventSystems
     {
         public static EventSystem current { get; set; }
 
-        private void Awake()
-        {
-            current = this;
-        }
-
         private void OnEnable()
         {
             current = this;
@@ -106,8 +101,8 @@ namespace UnityEngine.UI
             {
                 return;
             }
-            CanvasGroup group = Own<CanvasGroup>(t.gameObject);
-            if ((object)group != null && !group.blocksRaycasts)
+            CanvasGroup group;
+            if (t.gameObject.TryGetComponent(out group) && !group.blocksRaycasts)
             {
                 blocks = false;
             }
@@ -128,27 +123,13 @@ namespace UnityEngine.UI
             }
         }
 
-        // The component if present; unlike GetComponent it never adds one to a made object.
-        private static T Own<T>(GameObject go) where T : Component
-        {
-            foreach (Component c in go.components)
-            {
-                T found = c as T;
-                if ((object)found != null && !c.destroyed)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
-
         // False when a CanvasGroup above t stops raycasts.
         private static bool BlocksAbove(Transform t)
         {
             for (Transform p = t.parent; p != null; p = p.parent)
             {
-                CanvasGroup group = Own<CanvasGroup>(p.gameObject);
-                if ((object)group != null && !group.blocksRaycasts)
+                CanvasGroup group;
+                if (p.gameObject.TryGetComponent(out group) && !group.blocksRaycasts)
                 {
                     return false;
                 }

@@ -7,22 +7,12 @@ namespace UnityEngine.UI
 {
     public class Selectable : MonoBehaviour
     {
-        private Image targetImage;
-
         public bool interactable { get; set; } = true;
 
         // The Image on the same object, as Unity's target graphic usually is.
         public Image image
         {
-            get
-            {
-                if (!targetImage)
-                {
-                    targetImage = GetComponent<Image>();
-                }
-                return targetImage;
-            }
-            set { targetImage = value; }
+            get { return GetComponent<Image>(); }
         }
     }
 
