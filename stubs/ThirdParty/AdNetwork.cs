@@ -21,7 +21,7 @@ namespace AdNetwork
         private static IEnumerator<float> _Close(Action<bool> onClosed, bool watched)
         {
             yield return 0;
-            onClosed?.Invoke(watched);
+            onClosed(watched);
         }
     }
 }

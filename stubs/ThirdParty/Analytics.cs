@@ -7,10 +7,10 @@ namespace Analytics
 {
     public static class AnalyticsEvent
     {
-        // Prints "[analytics] name key=value" (just the name when there is no key).
-        public static void Send(string name, string key = null, object value = null)
+        // Prints "[analytics] name key=value".
+        public static void Send(string name, string key, object value)
         {
-            Engine.Print(key == null ? "[analytics] " + name : "[analytics] " + name + " " + key + "=" + value);
+            Engine.Print("[analytics] " + name + " " + key + "=" + value);
         }
     }
 }

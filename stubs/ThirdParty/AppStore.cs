@@ -33,7 +33,7 @@ namespace AppStore
         {
             bool paid = paidForTest.Remove(productId);
             Engine.Print("[store] purchase " + productId + (paid ? " paid" : " failed"));
-            onResult?.Invoke(paid);
+            onResult(paid);
         }
 
         // Calls back with the products a test marked owned, else an empty list.
@@ -42,7 +42,7 @@ namespace AppStore
             var owned = new string[ownedForTest.Count];
             ownedForTest.CopyTo(owned);
             Engine.Print("[store] restore " + owned.Length);
-            onResult?.Invoke(owned);
+            onResult(owned);
         }
 
         #region For tests only

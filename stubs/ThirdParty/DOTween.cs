@@ -11,15 +11,12 @@ namespace DG.Tweening
 
     public enum Ease
     {
-        Linear = 1,
         OutExpo = 18,
     }
 
     public abstract class Tween
     {
         public TweenCallback onComplete;
-
-        internal Ease ease = Ease.Linear;
 
         // Advances by dt; true when finished.
         internal abstract bool Advance(float dt);
@@ -121,7 +118,6 @@ namespace DG.Tweening
 
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
-            t.ease = ease;
             return t;
         }
     }
@@ -158,7 +154,7 @@ namespace DG.Tweening
                 y =>
                 {
                     Vector3 p = target.localPosition;
-                    target.localPosition = new Vector3(p.x, snapping ? (float)Math.Round(y) : y, p.z);
+                    target.localPosition = new Vector3(p.x, y, p.z);
                 },
                 Lerp.Float, endValue, duration));
         }

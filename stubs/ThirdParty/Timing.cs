@@ -59,10 +59,6 @@ namespace MEC
         {
             foreach (var routine in routines.ToArray())
             {
-                if (!routines.Contains(routine))
-                {
-                    continue;
-                }
                 if (routine.waitFor != 0)
                 {
                     if (IsRunning(routine.waitFor))
@@ -75,10 +71,7 @@ namespace MEC
                 {
                     continue;
                 }
-                if (!Advance(routine))
-                {
-                    routines.Remove(routine);
-                }
+                Advance(routine);
             }
         }
 
@@ -90,17 +83,11 @@ namespace MEC
 
         private static bool IsRunning(int id)
         {
-            foreach (var routine in routines)
-            {
-                if (routine.id == id)
-                {
-                    return true;
-                }
-            }
-            return false;
+            return routines.Exists(routine => routine.id == id);
         }
 
-        // Runs one part; false when the coroutine has finished (or threw: the exception goes on).
+        // Runs one part; false when the coroutine has finished (or threw: it is dropped and the
+        // exception goes on).
         private static bool Advance(Routine routine)
         {
             bool more = false;
@@ -116,23 +103,12 @@ namespace MEC
                     routines.Remove(routine);
                 }
             }
-            if (!more)
+            if (more)
             {
-                return false;
+                routine.resumeAt = routine.body.Current;
+                routine.waitFor = float.IsNaN(routine.resumeAt) ? pendingWait : 0;
             }
-            float value = routine.body.Current;
-            if (float.IsNaN(value))
-            {
-                routine.waitFor = pendingWait;
-                routine.resumeAt = 0f;
-            }
-            else
-            {
-                routine.waitFor = 0;
-                routine.resumeAt = value;
-            }
-            pendingWait = 0;
-            return true;
+            return more;
         }
     }
 }

@@ -8,7 +8,6 @@ namespace Utage
 {
     public class AdvEngine : MonoBehaviour
     {
-        private readonly Dictionary<string, int> parameters = new Dictionary<string, int>();
         private bool playing;
         private float jumpTime;
 
@@ -29,16 +28,9 @@ namespace Utage
             return !string.IsNullOrEmpty(label);
         }
 
+        // No story reads the parameters here.
         public void SetParameterInt(string name, int value)
         {
-            parameters[name] = value;
-        }
-
-        public int GetParameterInt(string name)
-        {
-            int value;
-            parameters.TryGetValue(name, out value);
-            return value;
         }
 
         // The scenario ends in the first Update of a later frame than the jump.
