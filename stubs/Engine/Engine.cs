@@ -162,40 +162,9 @@ namespace UnityEngine
             roots.Remove(go);
         }
 
-        internal static int RootIndex(GameObject go)
-        {
-            return roots.IndexOf(go);
-        }
-
-        internal static void SetRootIndex(GameObject go, int index)
-        {
-            if (!roots.Remove(go))
-                return;
-            roots.Insert(Math.Max(0, Math.Min(index, roots.Count)), go);
-        }
-
         internal static void AddBehaviour(Behaviour b)
         {
             behaviours.Add(b);
-        }
-
-        // First object with that name, active ones first.
-        internal static GameObject FindByName(string name)
-        {
-            GameObject inactive = null;
-            List<GameObject> all = new List<GameObject>();
-            foreach (GameObject root in roots)
-                root.CollectTree(all);
-            foreach (GameObject go in all)
-            {
-                if (go.name != name)
-                    continue;
-                if (go.activeInHierarchy)
-                    return go;
-                if ((object)inactive == null)
-                    inactive = go;
-            }
-            return inactive;
         }
 
         internal static void QueueDestroy(Object obj)

@@ -15,10 +15,6 @@ namespace UnityEngine
         internal bool asset;
         internal string scene;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(name, null)
         {
         }
@@ -92,10 +88,22 @@ namespace UnityEngine
             }
             List<GameObject> tree = new List<GameObject>();
             CollectTree(tree);
-            bool[] was = new bool[tree.Count];
-            for (int i = 0; i < tree.Count; i++)
-                was[i] = tree[i].activeInHierarchy;
+            bool[] was = ActiveStates(tree);
             isActive = value;
+            SendActiveChanges(tree, was);
+        }
+
+        internal static bool[] ActiveStates(List<GameObject> tree)
+        {
+            bool[] states = new bool[tree.Count];
+            for (int i = 0; i < tree.Count; i++)
+                states[i] = tree[i].activeInHierarchy;
+            return states;
+        }
+
+        // OnDisable, or Awake and OnEnable, on each object whose activeInHierarchy changed.
+        internal static void SendActiveChanges(List<GameObject> tree, bool[] was)
+        {
             for (int i = 0; i < tree.Count; i++)
             {
                 if (was[i] != tree[i].activeInHierarchy)
@@ -230,36 +238,18 @@ namespace UnityEngine
         }
         #endregion
 
-        // A path from a root ("A/B/C"); a name without "/" is searched everywhere.
-        // What is missing is made (see Transform.Find).
+        // A path from a root ("A/B/C", the only kind the game asks for). What is missing is made
+        // (see Transform.Find).
         public static GameObject Find(string name)
         {
-            if (string.IsNullOrEmpty(name))
-                return null;
-            string path = name.TrimStart('/');
-            int slash = path.IndexOf('/');
-            string first = slash < 0 ? path : path.Substring(0, slash);
-            GameObject root = null;
-            if (slash < 0 && name[0] != '/')
-            {
-                root = Engine.FindByName(first);
-            }
-            else
-            {
-                foreach (GameObject r in Engine.Roots)
-                {
-                    if (r.name == first && ((object)root == null || (!root.activeSelf && r.activeSelf)))
-                        root = r;
-                }
-            }
+            string[] parts = name.Split('/', 2);
+            GameObject root = Engine.Roots.Find(r => r.name == parts[0]);
             if ((object)root == null)
             {
-                root = new GameObject(first);
+                root = new GameObject(parts[0]);
                 root.made = true;
             }
-            if (slash < 0)
-                return root;
-            return root.transform.Find(path.Substring(slash + 1)).gameObject;
+            return parts.Length == 1 ? root : root.transform.Find(parts[1]).gameObject;
         }
     }
 }

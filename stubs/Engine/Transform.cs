@@ -22,22 +22,6 @@ namespace UnityEngine
                     return localPosition;
                 return parentTransform.position + Vector3.Scale(parentTransform.lossyScale, localPosition);
             }
-            set
-            {
-                if ((object)parentTransform == null)
-                {
-                    localPosition = value;
-                    return;
-                }
-                Vector3 s = parentTransform.lossyScale;
-                Vector3 d = value - parentTransform.position;
-                localPosition = new Vector3(Div(d.x, s.x), Div(d.y, s.y), Div(d.z, s.z));
-            }
-        }
-
-        static float Div(float a, float b)
-        {
-            return b == 0f ? 0f : a / b;
         }
 
         public Vector3 lossyScale
@@ -59,44 +43,20 @@ namespace UnityEngine
         public Transform parent
         {
             get { return parentTransform; }
-            set { SetParent(value); }
         }
 
-        // Keeps the local values.
+        // Keeps the local values. The game always gives a parent.
         public void SetParent(Transform p)
         {
             if ((object)p == (object)parentTransform)
                 return;
-            GameObject go = gameObject;
-            bool was = go.activeInHierarchy;
             List<GameObject> tree = new List<GameObject>();
-            go.CollectTree(tree);
-            bool[] wasEach = new bool[tree.Count];
-            for (int i = 0; i < tree.Count; i++)
-                wasEach[i] = tree[i].activeInHierarchy;
-
+            gameObject.CollectTree(tree);
+            bool[] was = GameObject.ActiveStates(tree);
             Detach();
-            if ((object)p == null)
-            {
-                Engine.AddRoot(go);
-                go.asset = false;
-            }
-            else
-            {
-                Attach(p);
-            }
-
+            Attach(p);
             // Moving into or out of an inactive branch turns behaviours on or off.
-            for (int i = 0; i < tree.Count; i++)
-            {
-                if (wasEach[i] != tree[i].activeInHierarchy)
-                {
-                    if (wasEach[i])
-                        tree[i].SendDisable();
-                    else
-                        tree[i].SendAwakeEnable();
-                }
-            }
+            GameObject.SendActiveChanges(tree, was);
         }
 
         internal void Detach()
@@ -130,8 +90,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index)
         {
-            if (index < 0 || index >= children.Count)
-                throw new UnityException("Transform child out of bounds");
             return children[index];
         }
 
@@ -166,27 +124,15 @@ namespace UnityEngine
             return current;
         }
 
-        List<Transform> Siblings()
-        {
-            return (object)parentTransform != null ? parentTransform.children : null;
-        }
-
+        // The game reorders only children, never roots.
         public int GetSiblingIndex()
         {
-            List<Transform> list = Siblings();
-            if (list == null)
-                return Engine.RootIndex(gameObject);
-            return list.IndexOf(this);
+            return parentTransform.children.IndexOf(this);
         }
 
         public void SetSiblingIndex(int index)
         {
-            List<Transform> list = Siblings();
-            if (list == null)
-            {
-                Engine.SetRootIndex(gameObject, index);
-                return;
-            }
+            List<Transform> list = parentTransform.children;
             list.Remove(this);
             if (index < 0)
                 index = 0;
@@ -214,13 +160,6 @@ namespace UnityEngine
             RectTransform r = src as RectTransform;
             if ((object)r != null)
                 sizeDelta = r.sizeDelta;
-        }
-    }
-
-    public class UnityException : Exception
-    {
-        public UnityException(string message) : base(message)
-        {
         }
     }
 }
