@@ -23,14 +23,14 @@ namespace UnityEngine
 
         string startState;
 
-        // Entered when the animator is enabled (at once if it runs and has no state yet).
+        // Entered in OnEnable (at once if it runs and has no state yet).
         public string defaultState
         {
             get { return startState; }
             set
             {
                 startState = value;
-                if (state == null && enabled && gameObject.activeInHierarchy)
+                if (state == null && gameObject.activeInHierarchy)
                     Play(value);
             }
         }

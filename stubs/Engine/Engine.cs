@@ -14,7 +14,7 @@ namespace UnityEngine
         static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>();
         static readonly List<GameObject> roots = new List<GameObject>();
         static readonly List<Behaviour> behaviours = new List<Behaviour>();
-        static readonly List<Object> pendingDestroy = new List<Object>();
+        static readonly List<GameObject> pendingDestroy = new List<GameObject>();
         static readonly Dictionary<(Type, string), MethodInfo> messages = new Dictionary<(Type, string), MethodInfo>();
         static string pendingScene;
         static bool inFrame;
@@ -167,51 +167,22 @@ namespace UnityEngine
             behaviours.Add(b);
         }
 
-        internal static void QueueDestroy(Object obj)
+        internal static void QueueDestroy(GameObject go)
         {
-            if (!pendingDestroy.Contains(obj))
-                pendingDestroy.Add(obj);
+            if (!pendingDestroy.Contains(go))
+                pendingDestroy.Add(go);
         }
 
         static void ProcessDestroys()
         {
             while (pendingDestroy.Count > 0)
             {
-                Object[] list = pendingDestroy.ToArray();
+                GameObject[] list = pendingDestroy.ToArray();
                 pendingDestroy.Clear();
-                foreach (Object obj in list)
-                    DestroyNow(obj);
+                foreach (GameObject go in list)
+                    DestroyTree(go);
             }
             behaviours.RemoveAll(b => b.destroyed);
-        }
-
-        static void DestroyNow(Object obj)
-        {
-            if (obj.destroyed)
-                return;
-            GameObject go = obj as GameObject;
-            if ((object)go != null)
-            {
-                DestroyTree(go);
-                return;
-            }
-            if (obj is Transform)
-                return;
-            Component c = obj as Component;
-            if ((object)c == null)
-            {
-                obj.destroyed = true;
-                return;
-            }
-            Behaviour b = c as Behaviour;
-            if ((object)b != null && b.awoken)
-            {
-                if (b.enabled && c.gameObject.activeInHierarchy)
-                    Send(b, "OnDisable");
-                Send(b, "OnDestroy");
-            }
-            c.gameObject.components.Remove(c);
-            c.destroyed = true;
         }
 
         // OnDisable and OnDestroy on the whole tree, then it is gone.
@@ -288,10 +259,10 @@ namespace UnityEngine
         #region Messages
         static bool Runs(Behaviour b)
         {
-            return !b.destroyed && b.enabled && b.gameObject.activeInHierarchy;
+            return !b.destroyed && b.gameObject.activeInHierarchy;
         }
 
-        // Start for enabled behaviours of active objects not yet started (again for ones
+        // Start for behaviours of active objects not yet started (again for ones
         // added by a Start).
         static void RunStarts()
         {
@@ -386,20 +357,13 @@ namespace UnityEngine
     // tree are remapped to the copies.
     internal static class Copier
     {
-        static readonly Type eventBase = typeof(Engine).Assembly.GetType("UnityEngine.Events.UnityEventBase");
-
+        // The game copies whole objects, given as the object or as one of its components.
         internal static Object Copy(Object original, Transform parent)
         {
             if (Object.IsNull(original))
                 throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject go = original as GameObject;
             Component comp = original as Component;
-            if ((object)go == null && (object)comp == null)
-            {
-                Object o = original.CloneRaw();
-                o.name = original.name + "(Clone)";
-                return o;
-            }
             GameObject src = (object)go != null ? go : comp.gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = CopyTree(src, null, map);
@@ -457,7 +421,7 @@ namespace UnityEngine
 
         static void Remap(Component c, Dictionary<Object, Object> map)
         {
-            for (Type t = c.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
+            for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
@@ -486,8 +450,6 @@ namespace UnityEngine
             Array arr = v as Array;
             if (arr != null)
             {
-                if (arr.Rank != 1)
-                    return v;
                 Array copy = (Array)arr.Clone();
                 for (int i = 0; i < copy.Length; i++)
                 {
@@ -510,7 +472,7 @@ namespace UnityEngine
                 }
                 return list;
             }
-            if (eventBase != null && eventBase.IsAssignableFrom(vt) && vt.GetConstructor(Type.EmptyTypes) != null)
+            if (v is Events.UnityEventBase)
                 return Activator.CreateInstance(vt);
             return v;
         }

@@ -122,16 +122,21 @@ namespace UnityEngine
             foreach (Component c in components.ToArray())
             {
                 Behaviour b = c as Behaviour;
-                if ((object)b == null || b.destroyed || !activeInHierarchy)
-                    continue;
-                if (!b.awoken)
-                {
-                    b.awoken = true;
-                    Engine.Send(b, "Awake");
-                }
-                if (b.enabled && !b.destroyed && activeInHierarchy)
-                    Engine.Send(b, "OnEnable");
+                if ((object)b != null && !b.destroyed && activeInHierarchy)
+                    AwakeEnable(b);
             }
+        }
+
+        // Awake the first time, then OnEnable unless Awake destroyed or hid it.
+        void AwakeEnable(Behaviour b)
+        {
+            if (!b.awoken)
+            {
+                b.awoken = true;
+                Engine.Send(b, "Awake");
+            }
+            if (!b.destroyed && activeInHierarchy)
+                Engine.Send(b, "OnEnable");
         }
 
         internal void SendDisable()
@@ -139,7 +144,7 @@ namespace UnityEngine
             foreach (Component c in components.ToArray())
             {
                 Behaviour b = c as Behaviour;
-                if ((object)b != null && b.awoken && b.enabled && !b.destroyed)
+                if ((object)b != null && b.awoken && !b.destroyed)
                     Engine.Send(b, "OnDisable");
             }
         }
@@ -164,18 +169,17 @@ namespace UnityEngine
         #region Components
         public T GetComponent<T>()
         {
-            foreach (Component c in components)
-            {
-                if (c is T && !c.destroyed)
-                    return (T)(object)c;
-            }
+            T found;
+            if (TryGetComponent(out found))
+                return found;
             Type t = typeof(T);
             if (made && typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !typeof(Transform).IsAssignableFrom(t))
                 return (T)(object)AddComponent(t);
             return default(T);
         }
 
-        // Unity's lookup that never adds, not even on a made object (for the host's own checks).
+        // Unity's lookup that never adds, not even on a made object (for the host's and the
+        // raycaster's own checks).
         public bool TryGetComponent<T>(out T component)
         {
             foreach (Component c in components)
@@ -205,12 +209,7 @@ namespace UnityEngine
             {
                 Engine.AddBehaviour(b);
                 if (activeInHierarchy)
-                {
-                    b.awoken = true;
-                    Engine.Send(b, "Awake");
-                    if (b.enabled && !b.destroyed && activeInHierarchy)
-                        Engine.Send(b, "OnEnable");
-                }
+                    AwakeEnable(b);
             }
             return c;
         }

@@ -61,11 +61,6 @@ namespace UnityEngine
             return instanceId;
         }
 
-        public override string ToString()
-        {
-            return name + " (" + GetType().Name + ")";
-        }
-
         // A shallow copy with its own id (used by Instantiate).
         internal Object CloneRaw()
         {
@@ -86,22 +81,17 @@ namespace UnityEngine
             return (T)Copier.Copy(original, parent);
         }
 
-        // Destroyed at the end of the frame.
+        // Destroyed at the end of the frame. The game destroys only whole objects.
         public static void Destroy(Object obj)
         {
-            if (IsNull(obj))
-                return;
-            Engine.QueueDestroy(obj);
+            if (!IsNull(obj))
+                Engine.QueueDestroy((GameObject)obj);
         }
 
+        // The game passes its own gameObject.
         public static void DontDestroyOnLoad(Object target)
         {
-            GameObject go = target as GameObject;
-            if ((object)go == null && target is Component)
-                go = ((Component)target).gameObject;
-            if (IsNull(go))
-                return;
-            go.transform.root.gameObject.SetSceneTree(Engine.DontDestroyScene);
+            ((GameObject)target).transform.root.gameObject.SetSceneTree(Engine.DontDestroyScene);
         }
         #endregion
     }
@@ -122,20 +112,8 @@ namespace UnityEngine
 
         public override string name
         {
-            get { return (object)owner != null ? owner.name : base.name; }
-            set
-            {
-                if ((object)owner != null)
-                    owner.name = value;
-                else
-                    base.name = value;
-            }
-        }
-
-        public string tag
-        {
-            get { return owner.tag; }
-            set { owner.tag = value; }
+            get { return owner.name; }
+            set { owner.name = value; }
         }
 
         public T GetComponent<T>()
@@ -149,24 +127,11 @@ namespace UnityEngine
         }
     }
 
+    // Always enabled: the game never turns a behaviour off, only objects.
     public class Behaviour : Component
     {
-        bool isEnabled = true;
         internal bool awoken;
         internal bool started;
-
-        public bool enabled
-        {
-            get { return isEnabled; }
-            set
-            {
-                if (isEnabled == value)
-                    return;
-                isEnabled = value;
-                if (awoken && !destroyed && owner != null && owner.activeInHierarchy)
-                    Engine.Send(this, value ? "OnEnable" : "OnDisable");
-            }
-        }
     }
 
     public class MonoBehaviour : Behaviour

@@ -111,7 +111,7 @@ namespace UnityEngine.UI
                 foreach (Component c in t.gameObject.components)
                 {
                     Graphic g = c as Graphic;
-                    if ((object)g != null && !g.destroyed && g.raycastTarget && g.enabled)
+                    if ((object)g != null && !g.destroyed && g.raycastTarget)
                     {
                         drawn.Add(g);
                     }
