@@ -34,31 +34,23 @@ namespace UnityEngine
         // destroys, scene load.
         public static void Frame(float dt)
         {
-            if (inFrame)
-                return;
             inFrame = true;
-            try
+            Time.deltaTime = dt;
+            Time.time += dt;
+            RunStarts();
+            SendAll("Update");
+            Guard(() => MEC.Timing.Step());
+            Guard(() => DG.Tweening.DOTween.Step(dt));
+            foreach (Behaviour b in behaviours.ToArray())
             {
-                Time.deltaTime = dt;
-                Time.time += dt;
-                RunStarts();
-                SendAll("Update");
-                Guard(() => MEC.Timing.Step());
-                Guard(() => DG.Tweening.DOTween.Step(dt));
-                foreach (Behaviour b in behaviours.ToArray())
-                {
-                    Animator a = b as Animator;
-                    if ((object)a != null && Runs(a))
-                        a.Step();
-                }
-                SendAll("LateUpdate");
-                Input.EndFrame();
-                ProcessDestroys();
+                Animator a = b as Animator;
+                if ((object)a != null && Runs(a))
+                    a.Step();
             }
-            finally
-            {
-                inFrame = false;
-            }
+            SendAll("LateUpdate");
+            Input.EndFrame();
+            ProcessDestroys();
+            inFrame = false;
             LoadPending();
         }
 
@@ -87,8 +79,8 @@ namespace UnityEngine
             ActiveScene = "";
             inFrame = false;
             loading = false;
-            Guard(() => MEC.Timing.ResetAll());
-            Guard(() => DG.Tweening.DOTween.ResetAll());
+            MEC.Timing.ResetAll();
+            DG.Tweening.DOTween.ResetAll();
             Input.Reset();
             Time.deltaTime = 0f;
             Time.time = 0f;
@@ -224,35 +216,26 @@ namespace UnityEngine
                 LoadPending();
         }
 
+        // A scene loaded by a builder is loaded after it, in the same loop.
         static void LoadPending()
         {
-            while (pendingScene != null && !loading)
+            loading = true;
+            while (pendingScene != null)
             {
                 string name = pendingScene;
                 pendingScene = null;
-                loading = true;
-                try
+                foreach (GameObject root in roots.ToArray())
                 {
-                    foreach (GameObject root in roots.ToArray())
-                    {
-                        if (root.scene != DontDestroyScene)
-                            DestroyTree(root);
-                    }
-                    behaviours.RemoveAll(b => b.destroyed);
-                    pendingDestroy.RemoveAll(o => o.destroyed);
-                    ActiveScene = name;
-                    Print("[scene] " + name);
-                    Action build;
-                    if (scenes.TryGetValue(name, out build))
-                        build();
-                    else
-                        Print("[error] scene not registered: " + name);
+                    if (root.scene != DontDestroyScene)
+                        DestroyTree(root);
                 }
-                finally
-                {
-                    loading = false;
-                }
+                behaviours.RemoveAll(b => b.destroyed);
+                pendingDestroy.RemoveAll(o => o.destroyed);
+                ActiveScene = name;
+                Print("[scene] " + name);
+                scenes[name]();
             }
+            loading = false;
         }
         #endregion
 
