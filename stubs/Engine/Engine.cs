@@ -343,24 +343,17 @@ namespace UnityEngine
         // The game copies whole objects, given as the object or as one of its components.
         internal static Object Copy(Object original, Transform parent)
         {
-            if (Object.IsNull(original))
-                throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject go = original as GameObject;
             Component comp = original as Component;
             GameObject src = (object)go != null ? go : comp.gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
-            GameObject copy = CopyTree(src, null, map);
+            GameObject copy = CopyTree(src, parent, map);
             copy.name = src.name + "(Clone)";
             foreach (Object value in new List<Object>(map.Values))
             {
                 Component c = value as Component;
                 if ((object)c != null && !(c is Transform))
                     Remap(c, map);
-            }
-            if ((object)parent != null)
-            {
-                copy.transform.Detach();
-                copy.transform.Attach(parent);
             }
             List<GameObject> tree = new List<GameObject>();
             copy.CollectTree(tree);
@@ -374,7 +367,7 @@ namespace UnityEngine
 
         static GameObject CopyTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
-            GameObject g = (object)parent == null ? new GameObject(src.name) : new GameObject(src.name, parent);
+            GameObject g = new GameObject(src.name, parent);
             g.tag = src.tag;
             g.made = src.made;
             g.SetActiveQuiet(src.activeSelf);
@@ -383,7 +376,7 @@ namespace UnityEngine
             map[src.transform] = g.transform;
             foreach (Component c in src.components)
             {
-                if (c is Transform || c.destroyed)
+                if (c is Transform)
                     continue;
                 Component clone = (Component)c.CloneRaw();
                 clone.owner = g;

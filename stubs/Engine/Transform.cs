@@ -8,7 +8,6 @@ namespace UnityEngine
     public class Transform : Component
     {
         internal readonly List<Transform> children = new List<Transform>();
-        Transform parentTransform;
 
         public Vector3 localPosition { get; set; }
         public Quaternion localRotation { get; set; } = Quaternion.identity;
@@ -18,9 +17,9 @@ namespace UnityEngine
         {
             get
             {
-                if ((object)parentTransform == null)
+                if ((object)parent == null)
                     return localPosition;
-                return parentTransform.position + Vector3.Scale(parentTransform.lossyScale, localPosition);
+                return parent.position + Vector3.Scale(parent.lossyScale, localPosition);
             }
         }
 
@@ -28,27 +27,24 @@ namespace UnityEngine
         {
             get
             {
-                if ((object)parentTransform == null)
+                if ((object)parent == null)
                     return localScale;
-                return Vector3.Scale(parentTransform.lossyScale, localScale);
+                return Vector3.Scale(parent.lossyScale, localScale);
             }
         }
 
         public Transform root
         {
-            get { return (object)parentTransform == null ? this : parentTransform.root; }
+            get { return (object)parent == null ? this : parent.root; }
         }
 
         #region Hierarchy
-        public Transform parent
-        {
-            get { return parentTransform; }
-        }
+        public Transform parent { get; private set; }
 
         // Keeps the local values. The game always gives a parent.
         public void SetParent(Transform p)
         {
-            if ((object)p == (object)parentTransform)
+            if ((object)p == (object)parent)
                 return;
             List<GameObject> tree = new List<GameObject>();
             gameObject.CollectTree(tree);
@@ -61,17 +57,17 @@ namespace UnityEngine
 
         internal void Detach()
         {
-            if ((object)parentTransform != null)
-                parentTransform.children.Remove(this);
+            if ((object)parent != null)
+                parent.children.Remove(this);
             else
                 Engine.RemoveRoot(gameObject);
-            parentTransform = null;
+            parent = null;
         }
 
         // Becomes the last child of p, taking its scene and asset state.
         internal void Attach(Transform p)
         {
-            parentTransform = p;
+            parent = p;
             p.children.Add(this);
             GameObject go = gameObject;
             List<GameObject> tree = new List<GameObject>();
@@ -115,8 +111,6 @@ namespace UnityEngine
                 {
                     GameObject go = new GameObject(part, current);
                     go.made = true;
-                    if (go.activeInHierarchy)
-                        go.SendAwakeEnable();
                     next = go.transform;
                 }
                 current = next;
@@ -127,12 +121,12 @@ namespace UnityEngine
         // The game reorders only children, never roots.
         public int GetSiblingIndex()
         {
-            return parentTransform.children.IndexOf(this);
+            return parent.children.IndexOf(this);
         }
 
         public void SetSiblingIndex(int index)
         {
-            List<Transform> list = parentTransform.children;
+            List<Transform> list = parent.children;
             list.Remove(this);
             if (index < 0)
                 index = 0;
