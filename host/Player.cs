@@ -186,7 +186,7 @@ namespace CatCafeHost
             return File.Exists(ES3.FilePath) ? File.ReadAllText(ES3.FilePath, Encoding.UTF8) : "{}";
         }
 
-        public static string PathOf(Transform transform)
+        private static string PathOf(Transform transform)
         {
             string path = transform.name;
             for (Transform t = transform.parent; t != null; t = t.parent)

@@ -89,19 +89,20 @@ namespace UnityEngine
 
         public static void Quit()
         {
-            foreach (Behaviour b in behaviours.ToArray())
-            {
-                if (b.awoken && !b.destroyed)
-                    Send(b, "OnApplicationQuit");
-            }
+            SendAwoken("OnApplicationQuit", null);
         }
 
         public static void Pause(bool paused)
         {
+            SendAwoken("OnApplicationPause", new object[] { paused });
+        }
+
+        static void SendAwoken(string message, object[] args)
+        {
             foreach (Behaviour b in behaviours.ToArray())
             {
                 if (b.awoken && !b.destroyed)
-                    Send(b, "OnApplicationPause", paused);
+                    Invoke(b, message, args);
             }
         }
 
@@ -145,8 +146,7 @@ namespace UnityEngine
         #region Objects
         internal static void AddRoot(GameObject go)
         {
-            if (!roots.Contains(go))
-                roots.Add(go);
+            roots.Add(go);
         }
 
         internal static void RemoveRoot(GameObject go)
@@ -277,11 +277,6 @@ namespace UnityEngine
         internal static void Send(Behaviour b, string message)
         {
             Invoke(b, message, null);
-        }
-
-        internal static void Send(Behaviour b, string message, bool arg)
-        {
-            Invoke(b, message, new object[] { arg });
         }
 
         static void Invoke(Behaviour b, string message, object[] args)

@@ -42,7 +42,7 @@ namespace UnityEngine.EventSystems
         // Every GraphicRaycaster of the scene, later roots first.
         public void RaycastAll(PointerEventData eventData, List<RaycastResult> raycastResults)
         {
-            var roots = new List<GameObject>(Engine.Roots);
+            var roots = Engine.Roots;
             for (int i = roots.Count - 1; i >= 0; i--)
             {
                 foreach (var raycaster in roots[i].GetComponentsInChildren<GraphicRaycaster>())
