@@ -32,7 +32,6 @@ namespace DG.Tweening
     internal sealed class ValueTweener<T> : Tweener
     {
         private readonly UnityEngine.Object target;
-        private readonly Func<T> getter;
         private readonly Action<T> setter;
         private readonly Func<T, T, float, T> lerp;
         private readonly T endValue;
@@ -44,7 +43,6 @@ namespace DG.Tweening
             Func<T, T, float, T> lerp, T endValue, float duration)
         {
             this.target = target;
-            this.getter = getter;
             this.setter = setter;
             this.lerp = lerp;
             this.endValue = endValue;
@@ -75,7 +73,7 @@ namespace DG.Tweening
     {
         private static readonly List<Tween> tweens = new List<Tween>();
 
-        internal static T Add<T>(T tween) where T : Tween
+        internal static Tweener Add(Tweener tween)
         {
             tweens.Add(tween);
             return tween;
