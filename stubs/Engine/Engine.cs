@@ -365,7 +365,7 @@ namespace UnityEngine
             GameObject g = new GameObject(src.name, parent);
             g.tag = src.tag;
             g.made = src.made;
-            g.SetActiveQuiet(src.activeSelf);
+            g.SetActive(src.activeSelf);
             g.transform.CopyFrom(src.transform);
             map[src] = g;
             map[src.transform] = g.transform;

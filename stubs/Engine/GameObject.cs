@@ -55,12 +55,6 @@ namespace UnityEngine
             get { return isActive; }
         }
 
-        // Sets the flag without messages (copies, assets).
-        internal void SetActiveQuiet(bool value)
-        {
-            isActive = value;
-        }
-
         // Active and all parents active (ignores the asset flag).
         internal bool ActiveTree
         {
@@ -81,11 +75,6 @@ namespace UnityEngine
         {
             if (isActive == value)
                 return;
-            if (asset || destroyed)
-            {
-                isActive = value;
-                return;
-            }
             List<GameObject> tree = new List<GameObject>();
             CollectTree(tree);
             bool[] was = ActiveStates(tree);

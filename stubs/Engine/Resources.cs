@@ -16,7 +16,7 @@ namespace UnityEngine
         static readonly string root = Path.Combine(AppContext.BaseDirectory, "Resources");
 
         // The object tree becomes an asset (out of the scene). Build it inactive so that no Awake
-        // runs on it; the asset's root is made active again here.
+        // runs on it; the asset's root is made active again here (no messages reach an asset).
         public static void RegisterPrefab(string path, GameObject prefab)
         {
             prefab.transform.Detach();
@@ -24,7 +24,7 @@ namespace UnityEngine
             prefab.CollectTree(tree);
             foreach (GameObject go in tree)
                 go.asset = true;
-            prefab.SetActiveQuiet(true);
+            prefab.SetActive(true);
             prefabs[path] = prefab;
         }
 
