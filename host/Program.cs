@@ -12,7 +12,11 @@ namespace CatCafeHost
         public static int Main(string[] args)
         {
             Console.OutputEncoding = Encoding.UTF8;
-            string saveFile = Environment.GetEnvironmentVariable("CATCAFE_SAVE") ?? "SaveFile.json";
+            string saveFile = Environment.GetEnvironmentVariable("CATCAFE_SAVE");
+            if (string.IsNullOrEmpty(saveFile))
+            {
+                saveFile = "SaveFile.json";
+            }
             Player.Start(saveFile);
 
             string line;
