@@ -197,10 +197,7 @@ namespace CatCafe.Tests
                     continue;
                 }
                 int before = Log.FindAll(line => line == "[se] SE03").Count;
-                Vector3 p = body.transform.position;
-                Player.Touch(360 + p.x / 0.01f, 640 + p.y / 0.01f);
-                Player.Drag(360 + p.x / 0.01f, 640 + p.y / 0.01f);
-                Player.Release();
+                HoldOn(body.transform);
                 served += Log.FindAll(line => line == "[se] SE03").Count - before;
             }
         }

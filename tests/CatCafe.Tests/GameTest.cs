@@ -56,6 +56,26 @@ namespace CatCafe.Tests
             Assert.True(refusal == null, $"click {path}: {refusal}");
         }
 
+        /// <summary>
+        /// Where an object of the sprite canvas (world (0,0), scale 0.01) stands on the screen.
+        /// </summary>
+        protected static Vector2 OnScreen(Transform transform)
+        {
+            Vector3 p = transform.position;
+            return new Vector2(360f + p.x / 0.01f, 640f + p.y / 0.01f);
+        }
+
+        /// <summary>
+        /// Holds the pointer on an object of the sprite canvas for two frames, then lets go.
+        /// </summary>
+        protected static void HoldOn(Transform transform)
+        {
+            Vector2 p = OnScreen(transform);
+            Player.Touch(p.x, p.y);
+            Player.Drag(p.x, p.y);
+            Player.Release();
+        }
+
         protected bool Printed(string line)
         {
             return Log.Contains(line);

@@ -14,15 +14,6 @@ namespace CatCafe.Tests
     {
         private static CustomerSystem Customers => Core.GetSystem<CustomerSystem>();
 
-        /// <summary>
-        /// Where an object on the sprite canvas (world (0,0), scale 0.01) is on the screen.
-        /// </summary>
-        private static Vector2 OnScreen(Transform transform)
-        {
-            Vector3 p = transform.position;
-            return new Vector2(360f + p.x / 0.01f, 640f + p.y / 0.01f);
-        }
-
         private static Vector2 CustomerPoint(int index)
         {
             return OnScreen(Customers.GetCurrentCustomers()[index].GameObject.transform);

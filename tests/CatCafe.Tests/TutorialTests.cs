@@ -251,13 +251,10 @@ namespace CatCafe.Tests
             }
         }
 
-        // Holds the pointer on the walking customer (sprite canvas: 0.01 world units a pixel).
+        // Holds the pointer on the walking customer.
         private static void Serve(string customer)
         {
-            Transform body = Engine.FindByPath("SpriteCanvas/" + customer + "/Image/Body").transform;
-            Player.Touch(360 + body.position.x / 0.01f, 640 + body.position.y / 0.01f);
-            Player.Drag(360 + body.position.x / 0.01f, 640 + body.position.y / 0.01f);
-            Player.Release();
+            HoldOn(Engine.FindByPath("SpriteCanvas/" + customer + "/Image/Body").transform);
         }
 
         private void ClickATalkPoint()
