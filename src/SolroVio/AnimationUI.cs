@@ -83,7 +83,8 @@ namespace SolroVio
         {
             if (dogAnim.GetCurrentAnimatorStateInfo(0).IsName("End"))
             {
-                // The dog animation's only effect is to raise the ClickShibaInu event.
+                // The dog animation raises the ClickShibaInu event once, then play returns to the
+                // character panel.
                 MonoInstance<MainManager>.GetInstance().observerEvent.ClickShibaInu.Notify();
                 MonoInstance<MainManager>.GetInstance().OpenUI(UIState.eCharacterUI);
             }
