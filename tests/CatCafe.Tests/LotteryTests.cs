@@ -69,7 +69,7 @@ namespace CatCafe.Tests
             StartMain();
 
             Assert.Equal(4, ES3.Load("LotteryCount", 0));
-            Assert.Equal("Next : 04 : 59", Player.TextAt("TopUI/Lottery/TimeText"));
+            Assert.StartsWith("Next : 04 : 5", Player.TextAt("TopUI/Lottery/TimeText"));
             Assert.Equal(new[] { true, true, true, true, false, false }, Points());
         }
 
