@@ -131,7 +131,8 @@ namespace CatCafeHost
         }
 
         /// <summary>
-        /// The active texts under a path (or the whole scene), one "path: text" a line.
+        /// The active texts under a path (or the whole scene), one "path: text" a line, then the
+        /// shown objects of the sprite canvas that a touch can hit, one "path @ x y" a line.
         /// </summary>
         public static List<string> Screen(string path = null)
         {
@@ -158,8 +159,32 @@ namespace CatCafeHost
                         lines.Add(PathOf(text.transform) + ": " + text.text);
                     }
                 }
+                if (root.transform.root.name == "SpriteCanvas")
+                {
+                    foreach (Graphic graphic in root.GetComponentsInChildren<Graphic>())
+                    {
+                        if (graphic.raycastTarget)
+                        {
+                            Vector2 point = OnScreen(graphic.transform);
+                            lines.Add($"{PathOf(graphic.transform)} @ {point.x:0} {point.y:0}");
+                        }
+                    }
+                }
             }
             return lines;
+        }
+
+        /// <summary>
+        /// Where an object of a canvas stands on the screen (pixels, origin bottom left): the
+        /// canvas centre is the screen centre, as the hit test maps it.
+        /// </summary>
+        public static Vector2 OnScreen(Transform transform)
+        {
+            Vector3 p = transform.position;
+            Vector3 canvas = transform.root.position;
+            Vector3 scale = transform.root.lossyScale;
+            return new Vector2(UnityEngine.Screen.width / 2f + (p.x - canvas.x) / scale.x,
+                UnityEngine.Screen.height / 2f + (p.y - canvas.y) / scale.y);
         }
 
         /// <summary>

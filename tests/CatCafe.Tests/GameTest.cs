@@ -57,20 +57,11 @@ namespace CatCafe.Tests
         }
 
         /// <summary>
-        /// Where an object of the sprite canvas (world (0,0), scale 0.01) stands on the screen.
-        /// </summary>
-        protected static Vector2 OnScreen(Transform transform)
-        {
-            Vector3 p = transform.position;
-            return new Vector2(360f + p.x / 0.01f, 640f + p.y / 0.01f);
-        }
-
-        /// <summary>
         /// Holds the pointer on an object of the sprite canvas for two frames, then lets go.
         /// </summary>
         protected static void HoldOn(Transform transform)
         {
-            Vector2 p = OnScreen(transform);
+            Vector2 p = Player.OnScreen(transform);
             Player.Touch(p.x, p.y);
             Player.Drag(p.x, p.y);
             Player.Release();

@@ -16,14 +16,14 @@ namespace CatCafe.Tests
 
         private static Vector2 CustomerPoint(int index)
         {
-            return OnScreen(Customers.GetCurrentCustomers()[index].GameObject.transform);
+            return Player.OnScreen(Customers.GetCurrentCustomers()[index].GameObject.transform);
         }
 
         private void Press(Transform transform, int times)
         {
             for (int i = 0; i < times; i++)
             {
-                Vector2 p = OnScreen(transform);
+                Vector2 p = Player.OnScreen(transform);
                 Player.Tap(p.x, p.y);
             }
         }
@@ -182,7 +182,7 @@ namespace CatCafe.Tests
             for (int frame = 0; frame < 300 && Count("[se] SE03") < count; frame++)
             {
                 OnClickObject next = Customers.GetCurrentCustomers().Find(x => ((Customer)x).Movement.action != ENUM_CAIState.Leave);
-                p = OnScreen(next.GameObject.transform);
+                p = Player.OnScreen(next.GameObject.transform);
                 Player.Drag(p.x, p.y);
             }
             Player.Release();
@@ -249,7 +249,7 @@ namespace CatCafe.Tests
         {
             StartMain();
             Player.Wait(121f);
-            Vector2 p = OnScreen(Customers.Carton.GameObject.transform);
+            Vector2 p = Player.OnScreen(Customers.Carton.GameObject.transform);
             Player.Touch(p.x, p.y);
             Player.Wait(1f);
             Player.Release();
