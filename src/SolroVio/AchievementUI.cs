@@ -143,8 +143,8 @@ namespace SolroVio
             DateTime previousDateTime = gameManager.SaveSystem.PreviousLoginTime;
             DateTime nowDateTime = DateTime.Now;
 
-            // Counts a new day whenever the day-of-month differs, regardless of month or year.
-            if (previousDateTime.Day != nowDateTime.Day)
+            // Counts a new day whenever the date has moved forward; a clock set back counts nothing.
+            if (nowDateTime.Date > previousDateTime.Date)
             {
                 gameManager.SaveSystem.SavePreviousLoginTime();
                 gameManager.SaveSystem.CumulativeLoginDays += 1;

@@ -36,6 +36,8 @@ namespace SolroVio
         private Image hpImage;
         private Image effectImage;
         private Image bossImage;
+        // The sprite made by the last SetSprite, destroyed when the next one replaces it.
+        private Sprite bossSprite;
         private Color ALPHA_COLOR = new Color(1, 1, 1, 0);
         /// <summary>
         /// pointList holds hidden talk points that can still be drawn; pointRandomList holds the
@@ -481,13 +483,15 @@ namespace SolroVio
         protected void SetSprite(string cgPath)
         {
             // A missing texture leaves the current sprite in place. A new Sprite is created on
-            // every call.
+            // every call, and the one it replaces is destroyed.
             Texture2D tex2d = Resources.Load<Texture2D>(cgPath);
             if (tex2d)
             {
                 Sprite s = Sprite.Create(tex2d, new Rect(0, 0, tex2d.width, tex2d.height), new Vector2(0.5f, 0.5f));
                 if (s)
                 {
+                    UnityEngine.Object.Destroy(bossSprite);
+                    bossSprite = s;
                     bossImage.sprite = s;
                     bossImage.SetNativeSize();
                 }

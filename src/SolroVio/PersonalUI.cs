@@ -273,9 +273,11 @@ namespace SolroVio
                         Singleton<AudioController>.Instance.PlayOneShot("SE12");
                         // The session may have finished while the prompt was open, so IsTraining
                         // is checked again here; without it the ad would be shown for a session
-                        // that no longer exists.
+                        // that no longer exists. The countdown is no longer frozen either, or the
+                        // next session would never finish.
                         if (MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining == 0) //上完學後打開有可能會發生的狀況
                         {
+                            isAskingForSpeedUp = false;
                             return;
                         }
                         MonoInstance<GameManager>.GetInstance().OpenRewardAds(AdmobManager.RewardType.Training);

@@ -81,11 +81,15 @@ namespace UnityEngine
             return (T)Copier.Copy(original, parent);
         }
 
-        // Destroyed at the end of the frame. The game destroys only whole objects.
+        // A whole object is destroyed at the end of the frame, anything else (a made sprite) at once.
         public static void Destroy(Object obj)
         {
-            if (!IsNull(obj))
-                Engine.QueueDestroy((GameObject)obj);
+            if (IsNull(obj))
+                return;
+            if (obj is GameObject go)
+                Engine.QueueDestroy(go);
+            else
+                obj.destroyed = true;
         }
 
         // The game passes its own gameObject.

@@ -1,6 +1,7 @@
 using System;
 using AdNetwork;
 using CatCafeHost;
+using SolroVio;
 using Xunit;
 
 namespace CatCafe.Tests
@@ -142,6 +143,22 @@ namespace CatCafe.Tests
             Assert.Equal("口才提升到 Lv.2！", Player.TextAt("Dialog3/Text"));
             Assert.Equal("Lv.2", Player.TextAt("TrainingType/Eloquence/Level"));
             Assert.False(Player.IsShown("Detail/TimeText"));
+        }
+
+        [Fact]
+        public void AcceptingTheSpeedUpAfterTheSessionEndedLetsTheNextSessionFinish()
+        {
+            StartTraining("Power", 1000);
+            Click("Detail/AccelerateBtn");
+            // The session ends while the prompt is still open.
+            Core.GetUI<PersonalUI>().CancelTraining();
+            Click("Dialog2/YesBtn");
+            Assert.False(Printed("[ad] rewarded"));
+
+            Click("UIGroup/TrainingType/Power/Image");
+            Click("Dialog2/YesBtn");
+            TimePasses();
+            Assert.Equal(2, Save.playerData.HPLevel);
         }
 
         [Fact]

@@ -60,6 +60,27 @@ namespace CatCafe.Tests
         }
 
         [Fact]
+        public void Level1AddCustomerGaugeBringsACustomerOnTheTwentiethPress()
+        {
+            StartAt(TutorialState.Level_1);
+            TalkThrough(2, 4);
+            Player.Wait(1f);
+            Serve("1");
+            Player.Wait(4f);                    // the served customer walks out
+            SolroVio.Tutorial.CustomerSystem customers = Core.GetSystem<SolroVio.Tutorial.CustomerSystem>();
+            Assert.Equal(0, customers.GetCurrentCustomerCount());
+
+            for (int i = 0; i < 19; i++)
+            {
+                Click("UserCanvas/AddCustomer/Button");
+            }
+            Assert.Equal(0.95f, Engine.FindByPath("UserCanvas/AddCustomer/Value").GetComponent<Image>().fillAmount, 3);
+            Assert.Equal(0, customers.GetCurrentCustomerCount());
+            Click("UserCanvas/AddCustomer/Button");
+            Assert.Equal(1, customers.GetCurrentCustomerCount());
+        }
+
+        [Fact]
         public void Level2_1FightsBoss34AndRepeatsALostFight()
         {
             Saved("Money", 10);

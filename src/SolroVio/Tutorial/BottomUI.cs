@@ -24,6 +24,8 @@ namespace SolroVio.Tutorial
             GameObject topGroup = rootUI.transform.Find("BG").gameObject;
             addCustomerButton = rootUI.transform.parent.Find("AddCustomer").gameObject;
             addCustomerAmountImage = addCustomerButton.transform.Find("Value").GetComponent<Image>();
+            Button button = addCustomerButton.transform.Find("Button").GetComponent<Button>();
+            button.onClick.AddListener(AddCustomerEvent);
             // Menu raycasts are blocked while a boss is on screen and are restored when the boss
             // fight ends.
             MonoInstance<TutorialManager>.GetInstance().observerEvent.BossAppear.Register(

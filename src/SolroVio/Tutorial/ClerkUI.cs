@@ -330,7 +330,7 @@ namespace SolroVio.Tutorial
             clerksData.LoveExps[clothIndex] = loveExp;
 
             // The fill ratio is shown as a percentage. 0.35 becomes 35.
-            string strLoveText = string.Format(Preset<SystemPreset>.Find(48).text, (loveImage.fillAmount * 100f).ToString());
+            string strLoveText = string.Format(Preset<SystemPreset>.Find(48).text, Mathf.RoundToInt(loveImage.fillAmount * 100f).ToString());
 
             loveText.text = strLoveText;
 

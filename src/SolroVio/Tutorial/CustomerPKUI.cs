@@ -57,6 +57,8 @@ namespace SolroVio.Tutorial {
 		private 	Image 		effectImage;
 
 		private		Image		bossImage;
+		// The sprite made by the last SetSprite, destroyed when the next one replaces it.
+		private		Sprite		bossSprite;
 		private		Animator	bossAnimator;
 
 		private		GameObject 		pointGroup;
@@ -538,7 +540,7 @@ namespace SolroVio.Tutorial {
 			var cgTexture	=	Resources.Load<Texture2D>(cgPath);
 			
 			// A missing texture leaves the current sprite unchanged. SetNativeSize resizes the
-			// Image to the texture's pixel size.
+			// Image to the texture's pixel size. The sprite made by the call before is destroyed.
 			if (cgTexture)
 			{
 				var sprite		=	Sprite.Create(cgTexture, 
@@ -547,6 +549,8 @@ namespace SolroVio.Tutorial {
 
 				if (sprite)
 				{
+					Object.Destroy(bossSprite);
+					bossSprite		=	sprite;
 					bossImage.sprite =	sprite;
 					bossImage.SetNativeSize();
 				}
