@@ -187,8 +187,7 @@ namespace SolroVio
                 bool isClickCount = mainManager.Factory.GetDecorationCondition_ClickCount(currentPreset.clickCount);
                 // All five conditions must hold before the lock is lifted and the buy button
                 // appears.
-                bool isBuyCondition = isPlayerLevel && isPhysical && isEloquence && isExcuse && isClickCount;
-                bool isBuyable = isBuyCondition;
+                bool isBuyable = isPlayerLevel && isPhysical && isEloquence && isExcuse && isClickCount;
                 lockMask.gameObject.SetActive(!isBuyable);
                 if (!isBuyable)
                 {

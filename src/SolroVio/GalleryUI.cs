@@ -270,8 +270,7 @@ namespace SolroVio
                     FillLackOfElements(fillCount, storyLeftPageContent, storyElementPrefab);
                     for (int i = 0; i < storyLeftPageContent.childCount; i++)
                     {
-                        int elementIndex = i;
-                        StoryElementsEvent(elementIndex);
+                        StoryElementsEvent(i);
                     }
                     break;
 
@@ -401,9 +400,8 @@ namespace SolroVio
             customerIcon.SetNativeSize();
             customerIcon.rectTransform.sizeDelta = customerIcon.rectTransform.sizeDelta * 0.7f;
             customerIconAnim.sprites = targetImage.GetComponent<ImageAnimation>().sprites;
-            string temp = Preset<SystemPreset>.Find(50).text;
-            string content = string.Format(temp, clickCount.ToString());
-            customerComingCount.text = content;
+            string comingCountFormat = Preset<SystemPreset>.Find(50).text;
+            customerComingCount.text = string.Format(comingCountFormat, clickCount.ToString());
 
             // An unvisited customer hides its name and introduction and shows placeholder text
             // instead.
@@ -436,11 +434,10 @@ namespace SolroVio
             bossIcon.color = hasAppeared ? Color.white : new Color(brightness, brightness, brightness, 1);
             bossName.text = hasAppeared ? preset.name : hasntAppearedName;
 
-            string temp = Preset<SystemPreset>.Find(51).text;
+            string defeatCountFormat = Preset<SystemPreset>.Find(51).text;
             bossIntroduction.text = hasAppeared ? preset.introduction : Preset<SystemPreset>.Find(83).text;
             DefeatCountData data = MonoInstance<GameManager>.GetInstance().SaveSystem.DefeatCountData[index];
-            string content = string.Format(temp, data.DefeatCount.ToString());
-            bossDefeatCount.text = content;
+            bossDefeatCount.text = string.Format(defeatCountFormat, data.DefeatCount.ToString());
             // The event button shows only when the boss has an event (value -1 means none) and its
             // defeat count has reached that value. For example, Event 3 needs 3 or more defeats.
             buttonbossEvent.gameObject.SetActive(preset.Event > -1 && (!(data.DefeatCount < preset.Event)));

@@ -106,8 +106,7 @@ namespace SolroVio {
                 SwitchListUI();
                 toggletext[0].color = lightColor;
 
-                var SE = Singleton<AudioController>.Instance;
-                SE.PlayOneShot("SE04");
+                Singleton<AudioController>.Instance.PlayOneShot("SE04");
             }
             else
             {
@@ -127,8 +126,7 @@ namespace SolroVio {
                 SwitchListUI();
                 toggletext[1].color = lightColor;
 
-                var SE = Singleton<AudioController>.Instance;
-                SE.PlayOneShot("SE04");
+                Singleton<AudioController>.Instance.PlayOneShot("SE04");
             }
             else
             {
@@ -148,8 +146,7 @@ namespace SolroVio {
                 SwitchListUI();
                 toggletext[2].color = lightColor;
 
-                var SE = Singleton<AudioController>.Instance;
-                SE.PlayOneShot("SE04");
+                Singleton<AudioController>.Instance.PlayOneShot("SE04");
             }
             else
             {
@@ -181,9 +178,7 @@ namespace SolroVio {
                 text = listGroup[0].transform.Find(nav + "Name").GetComponent<Text>();
 
                 // SystemPreset 56 is a format string, and {0} is filled with the amount text.
-                string t = string.Format(Preset<SystemPreset>.Find(56).text,CatMoney[i]);
-
-                text.text = t;
+                text.text = string.Format(Preset<SystemPreset>.Find(56).text,CatMoney[i]);
             }
         }
         #endregion
@@ -320,8 +315,7 @@ namespace SolroVio {
                 }
                 // This appends the owned count in full-width brackets to SystemPreset 54. For
                 // example, with 3 owned the count part is "（3）".
-                string t = string.Format(Preset<SystemPreset>.Find(54).text + "（{0}）",count);
-                itemCount[i].text = t;
+                itemCount[i].text = string.Format(Preset<SystemPreset>.Find(54).text + "（{0}）",count);
             }
         }
 
@@ -378,8 +372,7 @@ namespace SolroVio {
 
                 MonoInstance<MainManager>.GetInstance().OpenUI(UIState.eCharacterUI);
 
-                var SE = Singleton<AudioController>.Instance;
-                SE.PlayOneShot("SE10");
+                Singleton<AudioController>.Instance.PlayOneShot("SE10");
 
 
                 UpdateCountText();
@@ -440,8 +433,7 @@ namespace SolroVio {
                 MonoInstance<GameManager>.GetInstance().SaveSystem.AddNowClerkLoveExp(50);
                 MonoInstance<GameManager>.GetInstance().SaveSystem.AddCake(-1);
 
-                var SE = Singleton<AudioController>.Instance;
-                SE.PlayOneShot("SE10");
+                Singleton<AudioController>.Instance.PlayOneShot("SE10");
 
                 UpdateCountText();
             });
@@ -496,8 +488,7 @@ namespace SolroVio {
                 MonoInstance<GameManager>.GetInstance().SaveSystem.AddExp(20);
                 MonoInstance<GameManager>.GetInstance().SaveSystem.AddCoffeeBeans(-1);
 
-                var SE = Singleton<AudioController>.Instance;
-                SE.PlayOneShot("SE10");
+                Singleton<AudioController>.Instance.PlayOneShot("SE10");
 
                 MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.SaveExp();
                 UpdateCountText();

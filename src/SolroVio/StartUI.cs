@@ -27,8 +27,7 @@ namespace SolroVio
             anyBtn.interactable = false;
 
 
-            var SE = Singleton<AudioController>.Instance;
-            SE.PlayOneShot("SE08");
+            Singleton<AudioController>.Instance.PlayOneShot("SE08");
 
             // The click sound is started before the scene load is requested.
             MonoInstance<GameManager>.GetInstance().LoadScene("MainScene");

@@ -102,8 +102,7 @@ namespace SolroVio
             Button levelBtn = rootUI.transform.Find("Level").GetComponent<Button>();
             levelBtn.onClick.AddListener(() =>
             {
-                var SE = Singleton<AudioController>.Instance;
-                SE.PlayOneShot("SE13");
+                Singleton<AudioController>.Instance.PlayOneShot("SE13");
 
                 //发现彩蛋
                 MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsExploredEasterEgg = true;
@@ -207,7 +206,7 @@ namespace SolroVio
             float nextLevelExp = Preset<LevelPreset>.Find(playerLevel).exp;
             // This is the fraction of the current level's exp requirement. For example, 30 exp of
             // 120 gives a fill of 0.25.
-            fill = (float)playerExp / (float)nextLevelExp;
+            fill = playerExp / nextLevelExp;
             expText.text = string.Format("{0} / {1}", playerExp.ToString(), nextLevelExp.ToString());
             expBarImage.fillAmount = fill;
         }

@@ -107,8 +107,7 @@ namespace SolroVio.Tutorial {
 			OnClickObjects.Sort((OnClickObject a, OnClickObject b) =>
 			{			
 				//重疊問題: 數值大的掉到下面去。
-				Vector3 bPos = b.RectTransform.position;
-				return bPos.y.CompareTo(a.RectTransform.position.y);
+				return b.RectTransform.position.y.CompareTo(a.RectTransform.position.y);
 			});
 
 			for (int i = 0; i < OnClickObjects.Count; i++)

@@ -81,7 +81,7 @@ namespace SolroVio.Tutorial
                 // 보스 HP 닳게 하기
                 bossNowHp -= Core.GetSystem<TrainingSystem>().GetHpDamage();
                 // HP can go below zero, so this ratio can be negative on the final hit.
-                float hp = (float)bossNowHp / (float)bossMaxHP;
+                float hp = (float)bossNowHp / bossMaxHP;
                 Core.GetUI<CustomerPKUI>().SetHpAmount(hp);
             }
             else

@@ -109,7 +109,7 @@ namespace SolroVio.Tutorial
 
             // 보스 HP 닳게 하기
             bossNowHp -= Core.GetSystem<TrainingSystem>().GetEloquenceDamage();
-            float hp = (float)bossNowHp / (float)bossMaxHP;
+            float hp = (float)bossNowHp / bossMaxHP;
             Core.GetUI<CustomerPKUI>().SetHpAmount(hp);
         }
 
