@@ -19,7 +19,7 @@ namespace SolroVio
         /// Pool of hit effects, filled once in Initialize and reused in a ring so taps never create
         /// new objects.
         /// </summary>
-        private GameObject[] attackArray = new GameObject[8];
+        private GameObject[] attackArray = new GameObject[ATTACK_EFFECT_COUNT];
         private GameObject effectLine;
         private GameObject customerGroup;
         private GameObject selectGroup;
@@ -74,8 +74,6 @@ namespace SolroVio
 
             Transform parent = hpGroup.transform.Find("AttackObject");
             GameObject attackPrehabPre = Resources.Load("Prefab/Attack") as GameObject;
-            // The loop runs to ATTACK_EFFECT_COUNT, so the array size of 8 must be kept equal to
-            // that constant.
             for (int i = 0; i < ATTACK_EFFECT_COUNT; i++)
             {
                 attackArray[i] = GameObject.Instantiate(attackPrehabPre, parent);

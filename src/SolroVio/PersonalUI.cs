@@ -123,7 +123,7 @@ namespace SolroVio
 
                 // With a session already running, clicking only changes the displayed skill;
                 // nothing is bought.
-                if (MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining == 0)
+                if (MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining == (int)TrainingType.Null)
                 {
                     int currentHpLevel = MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.HPLevel;
                     // The cost is the current level times 100, e.g. level 3 costs 300 coins.
@@ -144,9 +144,9 @@ namespace SolroVio
                     MonoInstance<GameManager>.GetInstance().OpenDialog2Button(confirmContent, () =>
                     {
                         Singleton<AudioController>.Instance.PlayOneShot("SE12");
-                        // Training state is written and saved before coins are deducted. 1 is
-                        // Power here, and the same integer is cast back to TrainingType elsewhere.
-                        MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining = 1;
+                        // Training state is written and saved before coins are deducted. It is
+                        // stored as an integer and cast back to TrainingType elsewhere.
+                        MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining = (int)TrainingType.Power;
                         MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.SaveIsTraining();
 
                         // The completion time is wall-clock based, so the session keeps counting
@@ -186,7 +186,7 @@ namespace SolroVio
                 CurrentClickSkill = TrainingType.Eloquence;
                 ShowSkillData(CurrentClickSkill);
 
-                if (MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining == 0)
+                if (MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining == (int)TrainingType.Null)
                 {
                     int currentEloquenceLevel = MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.EloquenceLevel;
                     int money = currentEloquenceLevel * 100;
@@ -205,8 +205,7 @@ namespace SolroVio
                     MonoInstance<GameManager>.GetInstance().OpenDialog2Button(confirmContent, () =>
                     {
                         Singleton<AudioController>.Instance.PlayOneShot("SE12");
-                        // 2 marks an Eloquence session, cast back to TrainingType elsewhere.
-                        MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining = 2;
+                        MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining = (int)TrainingType.Eloquence;
                         MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.SaveIsTraining();
 
                         MonoInstance<GameManager>.GetInstance().SaveSystem.TrainingCompleteTimeData.CompleteTime =
@@ -275,7 +274,7 @@ namespace SolroVio
                         // is checked again here; without it the ad would be shown for a session
                         // that no longer exists. The countdown is no longer frozen either, or the
                         // next session would never finish.
-                        if (MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining == 0) //上完學後打開有可能會發生的狀況
+                        if (MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining == (int)TrainingType.Null) //上完學後打開有可能會發生的狀況
                         {
                             isAskingForSpeedUp = false;
                             return;
@@ -331,7 +330,7 @@ namespace SolroVio
         /// </summary>
         public override void Update()
         {
-            if (MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining == 0)
+            if (MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining == (int)TrainingType.Null)
             {
                 return;
             }
@@ -581,7 +580,7 @@ namespace SolroVio
         public void CancelTraining()
         {
             // The zero state is saved before the refresh so UpdateData sees no active training.
-            MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining = 0;
+            MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsTraining = (int)TrainingType.Null;
             MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.SaveIsTraining();
 
             timeDiff = TimeSpan.Zero;//重設時間差

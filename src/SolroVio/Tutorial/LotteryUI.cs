@@ -164,11 +164,11 @@ namespace SolroVio.Tutorial
 
                     Singleton<AudioController>.Instance.PlayOneShot("SE06");
                     int rewardCount = 1;
-                    string title = Preset<SystemPreset>.Find(69).text;
+                    string title = Preset<SystemPreset>.Find((int)SystemPreset.etext.CONTRACT_YES).text;
 
                     string rewardName = MonoInstance<TutorialManager>.GetInstance().Factory.GetRewardName(reward);
                     string name = rewardCount > 1 ? string.Format("{0} x {1}", rewardName , rewardCount.ToString()) : rewardName;
-                    string text = string.Format(Preset<SystemPreset>.Find(67).text, name);
+                    string text = string.Format(Preset<SystemPreset>.Find((int)SystemPreset.etext.LOTTERY_RESULT).text, name);
                     MonoInstance<GameManager>.GetInstance().OpenDialog3Button(text, () => {
                         Singleton<AudioController>.Instance.PlayOneShot("SE12");
                         // The reward is granted only when the dialog is confirmed.

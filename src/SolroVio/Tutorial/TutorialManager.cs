@@ -544,10 +544,10 @@ namespace SolroVio.Tutorial
                     // Always 1 here, so the reward name is shown without the "x n" suffix.
                     var rewardCount = 1;
 
-                    var okText = Preset<SystemPreset>.Find(69).text;
+                    var okText = Preset<SystemPreset>.Find((int)SystemPreset.etext.CONTRACT_YES).text;
                     var rewardName = Factory.GetRewardName(reward);
                     rewardName = rewardCount > 1 ? string.Format("{0} x {1}", rewardName, rewardCount.ToString()) : rewardName;
-                    var getReward = string.Format(Preset<SystemPreset>.Find(67).text, rewardName);
+                    var getReward = string.Format(Preset<SystemPreset>.Find((int)SystemPreset.etext.LOTTERY_RESULT).text, rewardName);
 
                     // 開啟提示訊息視窗
                     MonoInstance<GameManager>.GetInstance().OpenDialog3Button(getReward, () =>
