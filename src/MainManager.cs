@@ -196,14 +196,14 @@ public class MainManager : GameSceneManager<MainManager>
     /// <summary>
     /// 強制打開某個UI 而與原本的UI 無關
     /// </summary>
-    /// <param name="SetUIID"></param>
-    public void OpenUI(UIState SetUIID)
+    /// <param name="uiState"></param>
+    public void OpenUI(UIState uiState)
     {
         // Opening the panel that is already selected toggles back to the character panel.
-        UIState setUIID = SetUIID;
-        if (nowSelectUI == SetUIID)
+        UIState state = uiState;
+        if (nowSelectUI == uiState)
         {
-            setUIID = UIState.eCharacterUI;
+            state = UIState.eCharacterUI;
         }
 
         if (nowShowUI != null)
@@ -212,9 +212,9 @@ public class MainManager : GameSceneManager<MainManager>
         }
 
         //控制物件UI
-        clickObjectUI.SetActiveCanvasRoot(setUIID == UIState.eCharacterUI);
+        clickObjectUI.SetActiveCanvasRoot(state == UIState.eCharacterUI);
 
-        switch (setUIID)
+        switch (state)
         {
             case UIState.eCharacterUI:
                 ShowUI(characterUI, true, false);
@@ -268,16 +268,16 @@ public class MainManager : GameSceneManager<MainManager>
 
         // eNull and unlisted states show nothing but are still stored as selected after the old
         // panel is hidden.
-        nowSelectUI = setUIID;
+        nowSelectUI = state;
         Core.GetSystem<CustomerSystem>().CheckTapButtonIsActive();
         Core.GetUI<AchievementUI>().CheckLoginTime(CheckLoginMode.Online);
     }
 
-    private void ShowUI(IUserInterface IUI, bool fade = true, bool moveUp = true)
+    private void ShowUI(IUserInterface ui, bool fade = true, bool moveUp = true)
     {
-        IUI.Show(fade, moveUp);
+        ui.Show(fade, moveUp);
 
-        nowShowUI = IUI;
+        nowShowUI = ui;
     }
 
     protected void Update()

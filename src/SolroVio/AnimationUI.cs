@@ -66,9 +66,9 @@ namespace SolroVio
 
                 // Fills the gap to the offline customer cap, at most 5 at a time, e.g. cap 8 with
                 // 1 present gives 7, clamped to 5; a negative gap adds none.
-                int attscode = Core.GetUI<ClickObjectUI>().MaxCustomerCount_OffLine - customerSystem.GetCurrentCustomerCount();
-                attscode = Mathf.Clamp(attscode, 0, 5);
-                for (int i = 0; i < attscode; i++)
+                int customersToAdd = Core.GetUI<ClickObjectUI>().MaxCustomerCount_OffLine - customerSystem.GetCurrentCustomerCount();
+                customersToAdd = Mathf.Clamp(customersToAdd, 0, 5);
+                for (int i = 0; i < customersToAdd; i++)
                     customerSystem.AddRandomIDCustomer();
 
                 // Hands control back to the main screen by re-enabling the menu, opening the

@@ -445,13 +445,13 @@ namespace SolroVio
             }
 
             //着せ替えのテクスチャが無い場合ボタンを非アクティブにする
-            bool AItemTexture = MonoInstance<GameManager>.GetInstance().SaveSystem.clerksData[currentSelectionIndex].HasClerk;
+            bool isClerkHired = MonoInstance<GameManager>.GetInstance().SaveSystem.clerksData[currentSelectionIndex].HasClerk;
             // The outfit button needs all three: the clerk hired, outfit changes enabled, and more
             // than one image.
             bool ClothesChange = currentPreset.clothesChange.ToBool();
-            bool clothesLen = currentPreset.imagePathes.Length > 1;
+            bool hasMultipleClothes = currentPreset.imagePathes.Length > 1;
 
-            buttonChangeClothes.gameObject.SetActive(AItemTexture && ClothesChange && clothesLen);
+            buttonChangeClothes.gameObject.SetActive(isClerkHired && ClothesChange && hasMultipleClothes);
 
             skillText.text = currentPreset.skillDescription;
             skillImage.sprite = MonoInstance<MainManager>.GetInstance().Factory.GetClerkSkillSprite(currentPreset.skillType.ToEnum(ClerkSkillType.Null));

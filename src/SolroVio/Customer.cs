@@ -70,8 +70,8 @@ namespace SolroVio
         private void UpdateScale()
         {
             // 越下面越大，同Factory.InitScale。
-            float num = 1f + RectTransform.position.y * -0.1f;
-            RectTransform.localScale = new Vector3(num, num);
+            float scale = 1f + RectTransform.position.y * -0.1f;
+            RectTransform.localScale = new Vector3(scale, scale);
         }
     }
 }

@@ -12,7 +12,7 @@ namespace SolroVio
     /// </summary>
     public class CustomerPKUI : IUserInterface
     {
-        private int attackFlag = 0;
+        private int attackIndex = 0;
         private const int ATTACK_EFFECT_COUNT = 8;
         private const int RANDOM_POINT_COUNT = 1;
         /// <summary>
@@ -73,10 +73,10 @@ namespace SolroVio
             talkEffectAnimator = talkGroup.transform.Find("TalkEffect").GetComponent<Animator>();
 
             Transform parent = hpGroup.transform.Find("AttackObject");
-            GameObject attackPrehabPre = Resources.Load("Prefab/Attack") as GameObject;
+            GameObject attackPrefab = Resources.Load("Prefab/Attack") as GameObject;
             for (int i = 0; i < ATTACK_EFFECT_COUNT; i++)
             {
-                attackArray[i] = GameObject.Instantiate(attackPrehabPre, parent);
+                attackArray[i] = GameObject.Instantiate(attackPrefab, parent);
                 attackArray[i].transform.localPosition = Vector3.zero;
                 attackArray[i].SetActive(false);
             }
@@ -140,18 +140,18 @@ namespace SolroVio
         {
             // Advance before use, so the first tap uses slot 1 and slot 0 is only reached after a
             // wrap. With 8 slots, the ninth tap lands on slot 0.
-            attackFlag++;
-            if (attackFlag >= ATTACK_EFFECT_COUNT)
+            attackIndex++;
+            if (attackIndex >= ATTACK_EFFECT_COUNT)
             {
-                attackFlag = 0;
+                attackIndex = 0;
             }
             // The position is used as a local position under AttackObject, so the caller must pass
             // coordinates in that space.
-            attackArray[attackFlag].transform.localPosition = screenPos;
-            attackArray[attackFlag].SetActive(true);
+            attackArray[attackIndex].transform.localPosition = screenPos;
+            attackArray[attackIndex].SetActive(true);
             // Restarting at normalized time 0 lets a reused slot play from the start even if it is
             // still playing.
-            attackArray[attackFlag].GetComponent<Animator>().Play("Attack", 0, 0);
+            attackArray[attackIndex].GetComponent<Animator>().Play("Attack", 0, 0);
         }
 
         public void BossIntPKEvent()

@@ -146,8 +146,8 @@ namespace SolroVio
 
         private void ChangeCurrentState()
         {
-            int p_index = currentSelectionIndex + 1;
-            currentPreset = Preset<LayoutPreset>.Find(p_index);
+            int presetID = currentSelectionIndex + 1;
+            currentPreset = Preset<LayoutPreset>.Find(presetID);
             bool isHas = MonoInstance<GameManager>.GetInstance().SaveSystem.DecorationData[currentSelectionIndex].IsHas;
             MainManager mainManager = MonoInstance<MainManager>.GetInstance();
             preview.sprite = mainManager.Factory.GetDecorationSprite(currentPreset.path);
@@ -174,7 +174,7 @@ namespace SolroVio
                     });
                 });
                 price.text = Preset<SystemPreset>.Find(26).text;
-                bool isCurrent = MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.NowDecorationID == p_index;
+                bool isCurrent = MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.NowDecorationID == presetID;
                 // The decoration already in use hides the apply button.
                 buttonApply.gameObject.SetActive(!isCurrent);
             }

@@ -44,8 +44,8 @@ namespace SolroVio
         {
             // Lower objects are drawn larger. World y 2 gives 1 + 2 * -0.1 = 0.8, and y -1 gives
             // 1.1. At y 10 the scale reaches 0.
-            float num = 1f + customerObj.transform.position.y * -0.1f;
-            Vector3 vector = new Vector3(num, num);
+            float scale = 1f + customerObj.transform.position.y * -0.1f;
+            Vector3 vector = new Vector3(scale, scale);
             customerObj.transform.localScale = vector;
         }
 

@@ -43,7 +43,7 @@ namespace SolroVio
         private Transform bossRightPage;
         private Image bossIcon;
         private Text bossName;
-        private Toggle blacklistToogle;
+        private Toggle blacklistToggle;
         private Text bossIntroduction;
         private Text bossDefeatCount;
         private string hasntAppearedName = "???????";
@@ -82,8 +82,8 @@ namespace SolroVio
             //CG按鈕
             var apprecationPrefab = Resources.Load<Button>("Prefab/AppreciationElement");
             RectTransform content = groupUI.transform.Find("StoryUI/RightPage/Content").GetComponent<RectTransform>();
-            string spritePath_1 = "TalkScenario/Texture/Thumbnail";
-            string spritePath_2 = "TalkScenario/Texture/Event";
+            string thumbnailPath = "TalkScenario/Texture/Thumbnail";
+            string eventImagePath = "TalkScenario/Texture/Event";
             // One thumbnail button is created per appreciation preset, in preset order.
             // UpdateAppreciation relies on button i matching preset ID i + 1.
             List<AppreciationPreset> appreciationPreset = Preset<AppreciationPreset>.GetAll();
@@ -91,8 +91,8 @@ namespace SolroVio
             appreciationImages = new Sprite[appreciationPreset.Count];
             for (int i = 0; i < appreciationPreset.Count; i++)
             {
-                var thumbnailSprite = Resources.Load<Sprite>($"{spritePath_1}/{appreciationPreset[i].thumbnail}");
-                var eventSprite = Resources.Load<Sprite>($"{spritePath_2}/{appreciationPreset[i].image}");
+                var thumbnailSprite = Resources.Load<Sprite>($"{thumbnailPath}/{appreciationPreset[i].thumbnail}");
+                var eventSprite = Resources.Load<Sprite>($"{eventImagePath}/{appreciationPreset[i].image}");
                 appreciationImages[i] = eventSprite;
                 Button appreciationButton = GameObject.Instantiate(apprecationPrefab);
                 appreciationButton.transform.SetParent(content);
@@ -156,7 +156,7 @@ namespace SolroVio
                 bossRightPage = groupUI.transform.Find("BossUI/RightPage");
                 bossIcon = bossRightPage.Find("Icon").GetComponent<Image>();
                 bossName = bossRightPage.Find("Name").GetComponent<Text>();
-                blacklistToogle = bossRightPage.Find("BlacklistToggle").GetComponent<Toggle>();
+                blacklistToggle = bossRightPage.Find("BlacklistToggle").GetComponent<Toggle>();
                 bossIntroduction = bossRightPage.Find("Introduction").GetComponent<Text>();
                 bossDefeatCount = bossRightPage.Find("DefeatCount").GetComponent<Text>();
                 buttonbossEvent = bossRightPage.Find("EventBtn").GetComponent<Button>();
@@ -336,22 +336,22 @@ namespace SolroVio
                     for (int i = 0; i < bossLeftPageContent.childCount; i++)
                     {
                         int index = i;
-                        int preseetIndex = index + 1;
+                        int bossPresetID = index + 1;
                         RectTransform element = bossLeftPageContent.GetChild(index).GetComponent<RectTransform>();
                         // Boss presets 34 and 35 are always left out of the list.
-                        if (preseetIndex > Preset<BossCustomersPreset>.Length || preseetIndex == 34 || preseetIndex == 35)
+                        if (bossPresetID > Preset<BossCustomersPreset>.Length || bossPresetID == 34 || bossPresetID == 35)
                         {
                             element.gameObject.SetActive(false);
                             continue;
                         }
                         element.gameObject.SetActive(true);
-                        BossCustomersPreset preset = Preset<BossCustomersPreset>.Find(preseetIndex);
+                        BossCustomersPreset preset = Preset<BossCustomersPreset>.Find(bossPresetID);
                         element.SetParent(bossLeftPageContent);
                         Text elementText = element.Find("Text").GetComponent<Text>();
                         // Save-data index equals child index, so DefeatCountData must have at
                         // least as many entries as there are boss presets.
                         bool hasAppeared = MonoInstance<GameManager>.GetInstance().SaveSystem.DefeatCountData[index].HasAppeared;
-                        elementText.text = hasAppeared ? Preset<BossCustomersPreset>.Find(preseetIndex).name : hasntAppearedName;
+                        elementText.text = hasAppeared ? Preset<BossCustomersPreset>.Find(bossPresetID).name : hasntAppearedName;
                         Button button = element.GetComponent<Button>();
                         button.onClick.RemoveAllListeners();
                         button.onClick.AddListener(() =>
@@ -447,13 +447,13 @@ namespace SolroVio
                 MonoInstance<GameManager>.GetInstance().CustomersEvent(preset.ID);
             });
 
-            blacklistToogle.gameObject.SetActive(hasAppeared);
+            blacklistToggle.gameObject.SetActive(hasAppeared);
             // Listeners are removed before isOn is set, so the programmatic change does not fire
             // the save handler or the upsell dialog.
-            blacklistToogle.onValueChanged.RemoveAllListeners();
+            blacklistToggle.onValueChanged.RemoveAllListeners();
             // The toggle is on when the boss is allowed, meaning not blacklisted, so its value is
             // inverted.
-            blacklistToogle.isOn = !data.IsBlacklist;
+            blacklistToggle.isOn = !data.IsBlacklist;
             UpdateBlacklistToggleAction();
         }
 
@@ -519,10 +519,10 @@ namespace SolroVio
             bool playerIsHasNoBoss = MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.IsHasNoBoss;
             int index = CurrentBossID - 1;
             DefeatCountData data = MonoInstance<GameManager>.GetInstance().SaveSystem.DefeatCountData[index];
-            blacklistToogle.onValueChanged.RemoveAllListeners();
+            blacklistToggle.onValueChanged.RemoveAllListeners();
             if (playerIsHasNoBoss)
             {
-                blacklistToogle.onValueChanged.AddListener((bool value) =>
+                blacklistToggle.onValueChanged.AddListener((bool value) =>
                 {
                     Singleton<AudioController>.Instance.PlayOneShot("SE12");
                     data.IsBlacklist = !value;
@@ -533,16 +533,16 @@ namespace SolroVio
             {
                 // Without the flag the toggle is snapped back to the saved state, with listeners
                 // stripped during the reset. Then a dialog offers to open the shop.
-                blacklistToogle.onValueChanged.AddListener((bool value) =>
+                blacklistToggle.onValueChanged.AddListener((bool value) =>
                 {
                     Singleton<AudioController>.Instance.PlayOneShot("SE12");
-                    blacklistToogle.onValueChanged.RemoveAllListeners();
-                    blacklistToogle.isOn = !data.IsBlacklist;
+                    blacklistToggle.onValueChanged.RemoveAllListeners();
+                    blacklistToggle.isOn = !data.IsBlacklist;
                     // Rebinding is needed because the line above removed this same listener.
                     UpdateBlacklistToggleAction();
 
-                    string temp = Preset<SystemPreset>.Find(71).text;
-                    MonoInstance<GameManager>.GetInstance().OpenDialog2Button(temp,
+                    string message = Preset<SystemPreset>.Find(71).text;
+                    MonoInstance<GameManager>.GetInstance().OpenDialog2Button(message,
                     () =>
                     {
                         Singleton<AudioController>.Instance.PlayOneShot("SE12");

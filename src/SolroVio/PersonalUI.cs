@@ -450,8 +450,8 @@ namespace SolroVio
 
                     // Shows how many more apologies are needed for the next rank: the preset's
                     // time value minus the current count.
-                    int i = (int)(currentApologizePreset.time - MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.ApologizeCount);
-                    string content = string.Format(Preset<SystemPreset>.Find(8).text, i.ToString());
+                    int remainingApologies = (int)(currentApologizePreset.time - MonoInstance<GameManager>.GetInstance().SaveSystem.playerData.ApologizeCount);
+                    string content = string.Format(Preset<SystemPreset>.Find(8).text, remainingApologies.ToString());
 
                     textCountdown.text = content;
 

@@ -113,8 +113,8 @@ namespace SolroVio
 
 
             //菜单按钮
-            Button starterBtn = rootUI.transform.Find("Config").GetComponent<Button>();
-            starterBtn.onClick.AddListener(() =>
+            Button configBtn = rootUI.transform.Find("Config").GetComponent<Button>();
+            configBtn.onClick.AddListener(() =>
             {
                 MonoInstance<MainManager>.GetInstance().OpenUI(UIState.eOptionUI);
             });

@@ -21,7 +21,7 @@ namespace SolroVio.Tutorial
         {
             rootUI = canvas.transform.Find("BottomUI").gameObject;
             canvasGroup = rootUI.transform.GetComponent<CanvasGroup>();
-            GameObject topGroup = rootUI.transform.Find("BG").gameObject;
+            GameObject menu = rootUI.transform.Find("BG").gameObject;
             addCustomerButton = rootUI.transform.parent.Find("AddCustomer").gameObject;
             addCustomerAmountImage = addCustomerButton.transform.Find("Value").GetComponent<Image>();
             Button button = addCustomerButton.transform.Find("Button").GetComponent<Button>();

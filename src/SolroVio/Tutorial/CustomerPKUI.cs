@@ -14,7 +14,7 @@ namespace SolroVio.Tutorial {
 	{
 		private const int ATTACK_EFFECT_COUNT 	=	8;
 
-		private int attackFlag;
+		private int attackIndex;
 		/// <summary>
 		/// Fixed pool of attack effects reused in a ring by ShowAttack, so rapid attacks never
 		/// instantiate new objects.
@@ -172,17 +172,17 @@ namespace SolroVio.Tutorial {
 		{
 			// Increments before use, so the first effect shown is slot 1. After slot 7 it wraps to
 			// 0 and restarts the oldest effect.
-			attackFlag++;
+			attackIndex++;
 
-			if (attackFlag >= ATTACK_EFFECT_COUNT) {
-				attackFlag	=	0;
+			if (attackIndex >= ATTACK_EFFECT_COUNT) {
+				attackIndex	=	0;
 			}
 			
 			// The value is written as a local position under AttackObject.
-			attackArray[attackFlag].transform.localPosition	=	screenPos;
+			attackArray[attackIndex].transform.localPosition	=	screenPos;
 
-			attackArray[attackFlag].SetActive(true);
-			attackArray[attackFlag].GetComponent<Animator>().Play("Attack", 0, 0);
+			attackArray[attackIndex].SetActive(true);
+			attackArray[attackIndex].GetComponent<Animator>().Play("Attack", 0, 0);
 		}
 
 		// BtID 2

@@ -30,28 +30,28 @@ namespace SolroVio.Tutorial {
 			BossCurrentPresets = new List<int>();
 
 			// 載入物件，指定ID。
-			string soundPath	=	string.Format("{0}{1}", "Prefab/", "Carton");
+			string cartonPath	=	string.Format("{0}{1}", "Prefab/", "Carton");
 
 
 			// Parented under the ClickObjectUI canvas and kept hidden until SetRandomCarton or
 			// ShibaInuAppear activates it.
-			GameObject cartone	=	Object.Instantiate(Resources.Load<GameObject>(soundPath));
-			cartone.name	=	"Carton";
-			cartone.transform.SetParent(Core.GetUI<ClickObjectUI>().CanvasRoot);
-			cartone.SetActive(false);
+			GameObject cartonObject	=	Object.Instantiate(Resources.Load<GameObject>(cartonPath));
+			cartonObject.name	=	"Carton";
+			cartonObject.transform.SetParent(Core.GetUI<ClickObjectUI>().CanvasRoot);
+			cartonObject.SetActive(false);
 
-			Carton = new Carton(cartone, 10);
+			Carton = new Carton(cartonObject, 10);
 			OnClickObjects.Add(Carton);
 
 			// ----------
 
-			string sinuPath		=	string.Format("{0}{1}", "Prefab/", "ShibaInu");
-			GameObject sinu		=	Object.Instantiate(Resources.Load<GameObject>(sinuPath));
-			sinu.name	 		=	"ShibaInu";
-			sinu.transform.SetParent(Core.GetUI<ClickObjectUI>().CanvasRoot);
-			sinu.SetActive(false);
+			string shibaInuPath		=	string.Format("{0}{1}", "Prefab/", "ShibaInu");
+			GameObject shibaInuObject		=	Object.Instantiate(Resources.Load<GameObject>(shibaInuPath));
+			shibaInuObject.name	 		=	"ShibaInu";
+			shibaInuObject.transform.SetParent(Core.GetUI<ClickObjectUI>().CanvasRoot);
+			shibaInuObject.SetActive(false);
 
-			ShibaInu			=	new ShibaInu(sinu, 1);
+			ShibaInu			=	new ShibaInu(shibaInuObject, 1);
 			OnClickObjects.Add(ShibaInu);
 
 			// Must be set before LoadAllCustomerPrefabs, which sizes its loop from this list.

@@ -59,8 +59,8 @@ namespace SolroVio.Tutorial
         {
             // Lower objects are drawn larger. World y 2 gives 1 + 2 * -0.1 = 0.8, and y -1 gives
             // 1.1. At y 10 the scale reaches 0.
-            float num = 1f + customerObj.transform.position.y * -0.1f;
-            Vector3 vector = new Vector3(num, num);
+            float scale = 1f + customerObj.transform.position.y * -0.1f;
+            Vector3 vector = new Vector3(scale, scale);
             customerObj.transform.localScale = vector;
         }
         public bool GetDecorationCondition_PlayerLevel(int level)
@@ -96,23 +96,23 @@ namespace SolroVio.Tutorial
             }
             // The string is expected to contain a '-', since split[1] is read below.
             string[] split = clickCountData.Split('-');
-            int ninjaCatID = 0;
+            int customerID = 0;
             string id = split[0].Trim();
-            if (!int.TryParse(id, out ninjaCatID))
+            if (!int.TryParse(id, out customerID))
             {
                 // If the id or the count does not parse, the item counts as unlocked, the same as
                 // having no condition.
                 return true;
             }
             int count = 0;
-            string codeTxt = split[1].Trim();
-            if (!int.TryParse(codeTxt, out count))
+            string countText = split[1].Trim();
+            if (!int.TryParse(countText, out count))
             {
                 return true;
             }
 
             // Ids start at 1 and the save array starts at 0, so id 1 reads index 0.
-            int index = ninjaCatID - 1;
+            int index = customerID - 1;
             ClickCountData clickCount = MonoInstance<GameManager>.GetInstance().SaveSystem.ClickCountData[index];
             return clickCount.ClickCount >= count;
         }

@@ -21,7 +21,7 @@ namespace SolroVio.Tutorial
         bool active = true;
 
 
-        float alphaSpeed = 0.5f;
+        float fadeDuration = 0.5f;
 
         private Vector2 fadeInStartPosition = new Vector2(0, -150);
 
@@ -82,9 +82,8 @@ namespace SolroVio.Tutorial
             if (FadeIn)
             {
                 cGroup.alpha = 0;
-                // alphaSpeed is the duration in seconds, 0.5, and is used for both the fade and
-                // the slide.
-                cGroup.DOFade(1.0f, alphaSpeed);
+                // The same duration, 0.5 seconds, is used for both the fade and the slide.
+                cGroup.DOFade(1.0f, fadeDuration);
 
             }
             else
@@ -96,7 +95,7 @@ namespace SolroVio.Tutorial
             {
                 // The panel starts 150 units below and eases up to y 0.
                 cGroup.transform.localPosition = fadeInStartPosition;
-                cGroup.transform.DOLocalMoveY(0f, alphaSpeed).SetEase(Ease.OutExpo);
+                cGroup.transform.DOLocalMoveY(0f, fadeDuration).SetEase(Ease.OutExpo);
             }
             else
             {
@@ -119,7 +118,7 @@ namespace SolroVio.Tutorial
             if (FadeOut)
             {
                 cGroup.alpha = 1;
-                cGroup.DOFade(0, alphaSpeed).OnComplete(HideUIEvent);
+                cGroup.DOFade(0, fadeDuration).OnComplete(HideUIEvent);
             }
             else
             {

@@ -64,8 +64,8 @@ namespace SolroVio.Tutorial
             if (DateTime.Now > MonoInstance<GameManager>.GetInstance().SaveSystem.LotteryData.CompleteTime)
             {
                 //刷新範圍
-                TimeSpan nowTime = (DateTime.Now - MonoInstance<GameManager>.GetInstance().SaveSystem.LotteryData.CompleteTime);
-                double secondsDifferent = Math.Abs(nowTime.TotalSeconds);
+                TimeSpan overdue = (DateTime.Now - MonoInstance<GameManager>.GetInstance().SaveSystem.LotteryData.CompleteTime);
+                double secondsDifferent = Math.Abs(overdue.TotalSeconds);
                 // Tickets owed while away: 700 s overdue gives floor(700/300) = 2, plus 1 for the
                 // tick that fell due, so 3 are added.
                 int addCount = (int)Math.Floor(secondsDifferent / 300d);
@@ -164,7 +164,7 @@ namespace SolroVio.Tutorial
 
                     Singleton<AudioController>.Instance.PlayOneShot("SE06");
                     int rewardCount = 1;
-                    string title = Preset<SystemPreset>.Find((int)SystemPreset.etext.CONTRACT_YES).text;
+                    string okText = Preset<SystemPreset>.Find((int)SystemPreset.etext.CONTRACT_YES).text;
 
                     string rewardName = MonoInstance<TutorialManager>.GetInstance().Factory.GetRewardName(reward);
                     string name = rewardCount > 1 ? string.Format("{0} x {1}", rewardName , rewardCount.ToString()) : rewardName;
@@ -174,7 +174,7 @@ namespace SolroVio.Tutorial
                         // The reward is granted only when the dialog is confirmed.
                         MonoInstance<TutorialManager>.GetInstance().GetReward(reward, rewardCount);
 
-                    }, title);
+                    }, okText);
                 });
             });
         }

@@ -103,12 +103,12 @@ namespace SolroVio.Tutorial
         /// </summary>
         public void UpdateEffect(Vector2 pos)
         {
-            Vector2 pp = pos;
-            pp.x -= halfWidth;
-            pp.y -= halfHeight;
+            Vector2 centeredPos = pos;
+            centeredPos.x -= halfWidth;
+            centeredPos.y -= halfHeight;
 
-            Core.GetUI<CustomerPKUI>().UpdateEffect(pp, 0.2f);
-            Core.GetUI<CustomerPKUI>().ShowAttack(pp);
+            Core.GetUI<CustomerPKUI>().UpdateEffect(centeredPos, 0.2f);
+            Core.GetUI<CustomerPKUI>().ShowAttack(centeredPos);
         }
 
         /// <summary>

@@ -202,10 +202,10 @@ namespace SolroVio.Tutorial
         /// <summary>
         /// 打開遊戲中的介面
         /// </summary>
-        public void OpenUI(UIState SetUIID)
+        public void OpenUI(UIState uiState)
         {
-            var state = SetUIID;
-            if (nowSelectUI == SetUIID) state = UIState.eCharacterUI;
+            var state = uiState;
+            if (nowSelectUI == uiState) state = UIState.eCharacterUI;
 
             if (nowShowUI != null)
             {
@@ -247,10 +247,10 @@ namespace SolroVio.Tutorial
         /// 如果UI不一樣 則先關掉之前的UI
         /// 再打開選取的UI
         /// </summary>
-        private void ShowUI(IUserInterface IUI, bool fade = true, bool moveUp = true)
+        private void ShowUI(IUserInterface ui, bool fade = true, bool moveUp = true)
         {
-            IUI.Show(fade, moveUp);
-            nowShowUI = IUI;
+            ui.Show(fade, moveUp);
+            nowShowUI = ui;
         }
 
         /// <summary>
@@ -476,8 +476,8 @@ namespace SolroVio.Tutorial
             MonoInstance<GameManager>.GetInstance().SaveSystem.LotteryData.AddCount(-1);
             // Read after the decrement, so the ticket disabled is the one at the index equal to
             // the remaining count. Going from 6 to 5 disables ticket 5.
-            var ticketValue = MonoInstance<GameManager>.GetInstance().SaveSystem.LotteryData.Count;
-            Core.GetUI<TopUI>().SetTicketEnabled(ticketValue, false);
+            var remainTicket = MonoInstance<GameManager>.GetInstance().SaveSystem.LotteryData.Count;
+            Core.GetUI<TopUI>().SetTicketEnabled(remainTicket, false);
 
             // 先關閉抽卷UI上的按鈕
             Core.GetUI<LotteryUI>().SetButtonsInteractable(false);
